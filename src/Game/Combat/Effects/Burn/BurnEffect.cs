@@ -1,0 +1,89 @@
+using NorraVan.Game.ChannelSystem.Types;
+using NorraVan.Game.Data;
+using NorraVan.Game.Gameplay.VFX;
+using NorraVan.Game.Managers;
+using NorraVan.Game.Stats;
+using NorraVan.Game.Utils;
+
+namespace NorraVan.Game.Combat.Effects.Burn
+{
+    /// <summary>
+    /// Deals fire damage each tick scaled by the stack count and reports that count to stack
+    /// listeners.
+    /// </summary>
+    public class BurnEffect : Effect
+    {
+        private BurnEffectDefinition _effectDefinition;
+        private StatusIndicator _statusVFX;
+        protected override EffectData Data => _effectDefinition.Data;
+
+        public BurnEffect(BurnEffectDefinition effectDefinition, IEffectApplicable unit,
+            UnitStats owner) :
+            base(unit, owner)
+        {
+            _effectDefinition = effectDefinition;
+            Initialize();
+        }
+
+        private void ChangeStacks(int amount)
+        {
+            _unit.EffectsSystem.OnStacksChanged.Invoke(new Stacks
+                { Effect = StackableEffect.Burn, Amount = amount });
+        }
+
+        protected override void OnEffectCreated()
+        {
+            _statusVFX = Singleton<VFXManager>.Instance.CreateVFX(StatusIndicatorVFX.Burn, new VFXSettings
+            {
+                Position = _unit.Position
+            });
+
+            _statusVFX.AttachTo(_unit.Stats);
+        }
+
+        protected override void OnEffectStarted()
+        {
+            // Reports the starting count; with IndividualTtl this is the number of live stack
+            // timers.
+            ChangeStacks(Stacks);
+        }
+
+        protected override void OnEffectTick()
+        {
+            // Example: base damage 5 with 3 stacks scales 15 through the owner's fire scaling.
+            _owner.DealDamage(_unit.Stats, new Damage
+            {
+                Origin = _effectDefinition.DisplayName,
+                Value = _owner.CalculateScaledDamage(_effectDefinition.Stats.Damage * Stacks, DamageType.Fire),
+                Type = DamageType.Fire
+            });
+        }
+
+        protected override void OnEffectExpire()
+        {
+            // Both expiry and removal report zero stacks, but only expiry removes the indicator.
+            _statusVFX.RemoveStatus();
+
+            ChangeStacks(0);
+        }
+
+        public override void OnEffectRemove()
+        {
+            ChangeStacks(0);
+        }
+
+        protected override void OnStackApplied()
+        {
+            ChangeStacks(Stacks);
+        }
+
+        /// <summary>
+        /// Reported when a timer finishes, before Tick takes it out of the list, so the count still
+        /// includes the expired stack.
+        /// </summary>
+        protected override void OnStackExpired()
+        {
+            ChangeStacks(Stacks);
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+using UnityEngine.Rendering;
+
+namespace UnityStandardAssets.ImageEffects
+{
+    /// <summary>
+    /// Explicit values keep serialized choices stable across reordering.
+    /// </summary>
+    public enum LensflareStyle34
+    {
+        Ghosting = 0,
+        Anamorphic = 1,
+        Combined = 2,
+    }
+
+    public enum TweakMode34
+    {
+        Basic = 0,
+        Complex = 1,
+    }
+}
