@@ -1,5 +1,4 @@
 using WalldoffStudios.Indicators;
-using NorraVan.Game.Attributes;
 using NorraVan.Game.Data;
 using NorraVan.Game.Player;
 using NorraVan.Game.Utils;

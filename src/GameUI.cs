@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace NorraVan
+namespace NorraVan.Game.UI.Common
 {
     public class GameUI : MonoBehaviour
     {

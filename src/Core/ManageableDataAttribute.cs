@@ -3,10 +3,7 @@ using UnityEngine;
 
 namespace NorraVan.Core
 {
-    /// <summary>
-    /// Marker with no data, allowed on structs only.
-    /// </summary>
-    [AttributeUsage(AttributeTargets.Struct)]
+    [AttributeUsage(AttributeTargets.Struct | AttributeTargets.Class)]
     public class ManageableDataAttribute : Attribute
     {
     }

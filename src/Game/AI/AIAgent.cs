@@ -9,7 +9,6 @@ using NorraVan.Game.Utils;
 using NodeCanvas.Framework;
 using System.Linq;
 using UnityEngine;
-using static NorraVan.Game.Level.LevelState;
 
 namespace NorraVan.Game.AI {
     /// <summary>

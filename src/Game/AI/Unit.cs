@@ -7,7 +7,6 @@ using NorraVan.Game.Combat.Effects;
 using NorraVan.Game.Data;
 using NorraVan.Game.Enums;
 using NorraVan.Game.Enums.Tags;
-using NorraVan.Game.Extensions;
 using NorraVan.Game.Managers;
 using NorraVan.Game.Stats;
 using UnityEngine;

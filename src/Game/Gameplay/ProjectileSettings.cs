@@ -1,4 +1,3 @@
-using NorraVan.Game.Gameplay.Projectiles;
 using UnityEngine;
 
 namespace NorraVan.Game.Gameplay

@@ -1,5 +1,4 @@
 using NorraVan.Game.AI;
-using NorraVan.Game.Gameplay.Projectiles;
 using NorraVan.Game.Managers;
 using UnityEngine;
 using UnityEngine.Serialization;

@@ -5,7 +5,6 @@ using NorraVan.Game.ChannelSystem.Types;
 using NorraVan.Game.Gameplay;
 using NorraVan.Game.Gameplay.Environment;
 using NorraVan.Game.Gameplay.VFX;
-using NorraVan.Game.Helpers.Interfaces;
 using NorraVan.Game.Utils;
 using UnityEngine;
 using UnityEngine.VFX;

@@ -8,7 +8,6 @@ using NorraVan.Game.AI;
 using NorraVan.Game.Helpers;
 using NorraVan.Game.Level;
 using NorraVan.Game.Utils;
-using NorraVan.Game.Utils.Constants;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;

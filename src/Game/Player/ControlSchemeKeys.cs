@@ -1,5 +1,4 @@
 using System;
-using Code.Input;
 using NorraVan.Game.Data;
 using UnityEngine.InputSystem;
 using UnityEngine.Events;

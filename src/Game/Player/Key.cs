@@ -27,7 +27,7 @@ namespace NorraVan.Game.Player
             // Repeated values are ignored.
             if (isPressed != IsPressed)
             {
-                var newState = isPressed ? KeyState.Pressed : KeyState.Released;
+                var newState = isPressed ? KeyState.PressListen : KeyState.Released;
                 SetState(newState);
                 // IsPressed updates after SetState, so listeners still see the previous value.
                 IsPressed = isPressed;
@@ -39,14 +39,14 @@ namespace NorraVan.Game.Player
             if (State == newState)
                 return;
 
-            if (newState == KeyState.Pressed)
+            if (newState == KeyState.PressListen)
             {
                 State = newState;
                 _timePressed = 0;
                 return;
             }
 
-            if (State == KeyState.Pressed && newState == KeyState.Released)
+            if (State == KeyState.PressListen && newState == KeyState.Released)
             {
                 State = newState;
                 OnStateChanged.Invoke(KeyState.Tap);
@@ -59,7 +59,7 @@ namespace NorraVan.Game.Player
 
         public void Update()
         {
-            if (State != KeyState.Pressed)
+            if (State != KeyState.PressListen)
                 return;
 
             _timePressed += Time.deltaTime;

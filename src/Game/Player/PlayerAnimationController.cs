@@ -1,5 +1,4 @@
 using Animancer;
-using ExtensionMethods;
 using Sirenix.Utilities;
 using NorraVan.Game.Combat;
 using NorraVan.Game.ChannelSystem.Channels;

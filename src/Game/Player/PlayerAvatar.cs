@@ -137,7 +137,7 @@ namespace NorraVan.Game.Player
                 }
             }
             
-            if (_playerInputChannel.CurrentControlScheme == PlayerInputChannel.ControlScheme.Mouse)
+            if (_playerInputChannel.CurrentControlScheme == ControlScheme.KeyboardAndMouse)
             {
                 SelectClosestTargetByMousePosition(_playerInputChannel.LastGroundClickPosition);
             }

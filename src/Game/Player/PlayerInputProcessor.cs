@@ -1,4 +1,3 @@
-using Code.Input;
 using Code.Utils;
 using System.Linq;
 using NorraVan.Game.Data;

@@ -195,7 +195,7 @@ namespace NorraVan.Game.Player
             }
 
             _currentlyCastedSpell = skillSlot.Value;
-            if (skillSlot.Value.AimType != TalentAimType.Instant)
+            if (skillSlot.Value.AimType != SkillAimType.None)
             {
                 // A tap casts an aimed skill at once; a held key only starts aiming and waits for
                 // a later CastSpell call.

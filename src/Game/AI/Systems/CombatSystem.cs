@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using FMODUnity;
 using Sirenix.Utilities;
-using NorraVan.Game.Character.Common;
 using NorraVan.Game.Combat;
 using NorraVan.Game.Data;
 using NorraVan.Game.Gameplay;

@@ -1,5 +1,4 @@
 using NorraVan.Game.AI.Systems;
-using NorraVan.Game.Extensions;
 using NorraVan.Game.Utils;
 using UnityEngine;
 using ParadoxNotion.Design;

@@ -8,7 +8,6 @@ using NorraVan.Game.Data;
 using NorraVan.Game.Gameplay.VFX;
 using NorraVan.Game.Helpers;
 using NorraVan.Game.Managers;
-using NorraVan.Game.Random;
 using NorraVan.Game.Stats;
 using NorraVan.Game.Utils;
 using UnityEngine;

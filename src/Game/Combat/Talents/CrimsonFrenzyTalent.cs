@@ -4,7 +4,6 @@ using NorraVan.Game.Combat.Effects.Bleed;
 using NorraVan.Game.Gameplay.VFX;
 using NorraVan.Game.Helpers;
 using NorraVan.Game.Managers;
-using NorraVan.Game.Random;
 using UnityEngine;
 
 namespace NorraVan.Game.Combat.Talents

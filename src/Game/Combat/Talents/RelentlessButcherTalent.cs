@@ -1,7 +1,6 @@
 using NorraVan.Game.AI;
 using NorraVan.Game.Combat.Effects.Bleed;
 using NorraVan.Game.Data;
-using NorraVan.Game.Random;
 using UnityEngine;
 
 namespace NorraVan.Game.Combat.Talents

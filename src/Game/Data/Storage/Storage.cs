@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using NorraVan.Game.Data.Talents;
 using UnityEngine;
 
 namespace NorraVan.Game.Data.Storage

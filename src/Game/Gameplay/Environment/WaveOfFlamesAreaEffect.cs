@@ -32,7 +32,7 @@ namespace NorraVan.Game.Gameplay.Environment
         
         protected override void Initialize()
         {
-            _durationCountdown = new Countdown(time: _abilityStats.Duration);
+            _durationCountdown = new Countdown(duration: _abilityStats.Duration);
             // Throws when no custom stat is named "KnockbackForce", since Get reads Value from a
             // null lookup result.
             _knockbackForce = _abilityStats.Get("KnockbackForce");
@@ -78,7 +78,7 @@ namespace NorraVan.Game.Gameplay.Environment
         {
             // Order per hit: burn first, then knockback, then damage.
             unit.EffectsSystem.Apply(_burnEffectDefinition, _worldState.PlayerAvatar.Stats);
-            unit.StatusSystem.Knockback(forceValue: _knockbackForce);
+            unit.StatusSystem.Knockback(force: _knockbackForce);
             _worldState.PlayerAvatar.Stats.DealDamage(unit, new Damage
             {
                 Origin = _waveOfFlamesTalent.DisplayName,

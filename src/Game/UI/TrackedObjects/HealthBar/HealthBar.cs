@@ -1,7 +1,6 @@
 using MoreMountains.Tools;
 using NorraVan.Game.AI;
 using NorraVan.Game.ChannelSystem.Types;
-using NorraVan.Game.Combat.Buffs;
 using NorraVan.Game.Combat.Effects;
 using NorraVan.Game.Combat.Effects.Protected;
 using TMPro;
@@ -64,7 +63,7 @@ namespace NorraVan.Game.UI.TrackedObjects.HealthBar
     Vector2 _screenPoint;
 
     public Canvas Canvas { get; set; }
-    public Camera MainCamera { get; set; }
+    public UnityEngine.Camera MainCamera { get; set; }
 
     /// <summary>
     /// Tracked being non-null is what marks a bar as in use, and the pool relies on it to find free

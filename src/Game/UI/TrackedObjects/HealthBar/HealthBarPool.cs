@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using NorraVan.Game.Data;
 using NorraVan.Game.Managers;
 using UnityEngine;
-using U = NorraVan.Game.Code.Extensions.UnityExtensions;
 
 namespace NorraVan.Game.UI.TrackedObjects.HealthBar
 {

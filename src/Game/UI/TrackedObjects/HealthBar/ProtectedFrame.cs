@@ -1,6 +1,5 @@
 using UnityEngine;
 using TMPro;
-using U = NorraVan.Game.Code.Extensions.UnityExtensions;
 
 namespace NorraVan.Game.UI.TrackedObjects.HealthBar
 {

@@ -1,0 +1,12 @@
+using System;
+
+namespace ExternPropertyAttributes
+{
+    /// <summary>
+    /// Inspector marker: the field must be assigned.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public class RequiredAttribute : Attribute
+    {
+    }
+}
