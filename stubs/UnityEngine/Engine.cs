@@ -379,7 +379,7 @@ namespace UnityEngine
         static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (var co in _coroutines)
-                if (co._owner == owner)
+                if (ReferenceEquals(co._owner, owner))
                     co.Stop();
         }
 

@@ -16,6 +16,7 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false, typeof(Transform)) { }
+        public GameObject(string name, params Type[] components) : this(name, false, components) { }
 
         // Used by the cloner: the object is built without being registered or awakened.
         internal GameObject(string name, bool detached, params Type[] components)
