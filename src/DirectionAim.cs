@@ -61,9 +61,8 @@ namespace NorraVan
         {
             if (_playerAvatar.TargetedUnit == null)
             {
-                // With no target, uses the avatar's forward; the Vector3 converts to Vector2 as
-                // (x, y), not (x, z).
-                return new AimData { Direction = _playerAvatar.transform.forward };
+                // With no target, uses the avatar's forward flattened to (x, z).
+                return new AimData { Direction = new Vector2(_playerAvatar.transform.forward.x, _playerAvatar.transform.forward.z) };
             }
 
             // Flattened to (x, z) after normalizing, so a height difference to the target shortens

@@ -55,8 +55,7 @@ namespace NorraVan
             _offsets.ForEach(o =>
             {
                 var pos = transform.position + o;
-                // Null slots are skipped; the array is reused, so slots past this query's hit
-                // count may hold colliders from an earlier query.
+                // Null slots are skipped; the array is cleared before each query.
                 if (_hits.Any(h => h && (h.bounds.Contains(pos) || CheckIfClosestPointCollide(h, pos))))
                 {
                     _colliding.Add(o);
@@ -114,6 +113,7 @@ namespace NorraVan
         
         public Vector3 SelectNotCollidingPoint()
         {
+            System.Array.Clear(_hits, 0, _hits.Length);
             Physics.OverlapSphereNonAlloc(transform.position, _maxRange, _hits, Layers.FREE_SPAWN_SPACE);
             CreateRandomPositions();
             CheckCollisions();

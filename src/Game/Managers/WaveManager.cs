@@ -58,6 +58,7 @@ namespace NorraVan.Game.Managers
 
             _waveCountdown = new Countdown(_timeBetweenWaves);
             _waveCountdown.OnFinish.AddListener(StartWave);
+            _combatLoop = RuntimeManager.CreateInstance(_combatLoopEventReference);
             
             // Automatic countdowns after a cleared wave happen only in clear-all mode without
             // manual starts; in other modes RunNextWave or StartNextWave drive the next countdown.
@@ -89,8 +90,6 @@ namespace NorraVan.Game.Managers
         {
             RunNextWave();
 
-            // _combatLoop is never created from _combatLoopEventReference in this class, so start
-            // and stop act on a default instance.
             RuntimeManager.AttachInstanceToGameObject(_combatLoop, _worldState.PlayerAvatar.transform, false);
             _combatLoop.start();
         }

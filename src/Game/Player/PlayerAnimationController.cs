@@ -153,7 +153,7 @@ namespace NorraVan.Game.Player
         /// Cancelling uses the attack exit path, which has no blend and does not restore layer
         /// collisions, so it does not end a roll.
         /// </summary>
-        public void CancelAttack() => EndAttack();
+        public void CancelAttack() { if (_state != PlayerStates.Dodge) EndAttack(); }
         
         private void EndAttack()
         {

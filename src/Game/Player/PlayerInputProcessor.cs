@@ -293,7 +293,7 @@ namespace NorraVan.Game.Player
             try
             {
                 // First throws InvalidOperationException when nothing matches, and that exception
-                // becomes the false result. Empty slots have a null collider and are skipped.
+                // becomes the false result. Empty slots, cleared before each query, are skipped.
                 hit = _hits.First(h => h.collider != null &&
                                   h.collider.gameObject.layer == layer);
                 return true;
@@ -308,6 +308,7 @@ namespace NorraVan.Game.Player
 
         private void GetRaycastHits(Vector2 mousePosition)
         {
+            System.Array.Clear(_hits, 0, _hits.Length);
             Physics.RaycastNonAlloc(Camera.main.ScreenPointToRay(mousePosition), _hits);
         }
 

@@ -310,7 +310,7 @@ namespace NorraVan.Game.AI.Systems
 
         private void ChangeCooldown()
         {
-            Cooldown.SetTime(Data.Cooldown);
+            Cooldown.SetDuration(Data.Cooldown);
             Cooldown.OnFinish.RemoveListener(ChangeCooldown);
         }
         

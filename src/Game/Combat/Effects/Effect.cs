@@ -64,9 +64,8 @@ namespace NorraVan.Game.Combat.Effects
         private void MarkStackToRemove(Countdown counter)
         {
             // The timer is only queued here and taken out of the list after the loop in Tick, so
-            // the list is not changed while it is being walked.
+            // the list is not changed while it is being walked; OnStackExpired runs there.
             _removeCounter.Add(counter);
-            OnStackExpired();
         }
 
         public void Refresh()
@@ -122,7 +121,7 @@ namespace NorraVan.Game.Combat.Effects
                 _stackCounters.ForEach(s => { s.Tick(); });
                 // _removeCounter is never cleared, so timers that have already been removed are
                 // looked up again on every tick.
-                _removeCounter.ForEach(s => { _stackCounters.Remove(s); });
+                _removeCounter.ForEach(s => { if (_stackCounters.Remove(s)) OnStackExpired(); });
             }
 
             if (!TimeToLive.IsInfinite)

@@ -63,6 +63,7 @@ namespace NorraVan.Game.Gameplay.Environment
         {
             _effectLoop.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
             _vfxObject.Stop();
+            _tickCountdown.Stop();
         }
 
         private void Damage()
@@ -82,8 +83,7 @@ namespace NorraVan.Game.Gameplay.Environment
                     Origin = _talent.DisplayName
                 });
             });
-            // Restarted after each tick so damage repeats; ticks keep going after End because only
-            // the duration countdown finishes.
+            // Restarted after each tick so damage repeats until End stops it.
             _tickCountdown.Start();
         }
 

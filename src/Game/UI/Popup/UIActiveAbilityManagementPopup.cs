@@ -110,8 +110,7 @@ namespace NorraVan.Game.UI.Popup
         {
             if (!gameObject.activeSelf) return;
 
-            // Relies on exactly one row reporting ActiveRow; Find returns null when none does, and
-            // the next line would then throw.
+            // Exactly one row reports ActiveRow, as ShowPopup highlights the first one.
             var activeRow = _rows.Find(r => r.ActiveRow);
 
             // Choosing the talent already in this slot does nothing and plays no sound.
@@ -150,6 +149,7 @@ namespace NorraVan.Game.UI.Popup
             _skill2.SetTalents(ActiveTalents);
             _skill3.SetTalents(ActiveTalents);
             _skill4.SetTalents(ActiveTalents);
+            _rows.ForEach(r => r.SetCursor(r == _skill1, 0));
         }
 
         protected override void HidePopup()

@@ -34,7 +34,7 @@ namespace NorraVan.Game.UI.Popup
 
         private Vector2 _cursor = new(0, 0);
         /// <summary>
-        /// x is fixed to 0 and y ranges over the three cards, 0..2.
+        /// x is fixed to 0 and y ranges over the shown cards, 0..2, set on each open.
         /// </summary>
         private Vector2 _cursorConstraints = new(0, 2);
         private List<PowerSelectionCardUI> _cards = new();
@@ -48,6 +48,7 @@ namespace NorraVan.Game.UI.Popup
             _card1.Create(_popupData.Talent1);
             _card2.Create(_popupData.Talent2);
             _card3.Create(_popupData.Talent3);
+            _cursorConstraints.y = _card3.gameObject.activeSelf ? 2 : _card2.gameObject.activeSelf ? 1 : 0;
         }
 
         protected override void SetupPopup()

@@ -31,8 +31,8 @@ namespace NorraVan.Game.AI.Tasks.Enemy
                 return;
             }
 
-            // The task object is reused each run, so the listener is added once and not stacked on
-            // every run.
+            // The task object is reused each run, so the listener is added once per run and taken
+            // off in OnStop, leaving other indicators of the unit alone.
             if (!_listenerInitialized)
             {
                 // When a danger indicator is shown, the ability fires from this event rather than
@@ -109,6 +109,8 @@ namespace NorraVan.Game.AI.Tasks.Enemy
             // Runs on every stop, including failure and interruption, so the ability is always
             // released.
             this.agent.Unit.CombatSystem.AbilityFinished(SpecialAbility);
+            this.agent.Unit.CombatSystem.OnDangerIndicatorFinished.RemoveListener(ExecuteSpecialAbility);
+            _listenerInitialized = false;
 
             base.OnStop();
         }

@@ -79,12 +79,12 @@ namespace NorraVan.Game.Combat.Effects.Bleed {
 
         protected override void OnEffectExpire() {
             _statusVFX.RemoveStatus();
-            // Resets to zero stacks so the stack display clears; the VFX is removed only on
-            // expiry.
+            // Resets to zero stacks so the stack display clears.
             ChangeStacks(0);
         }
 
         public override void OnEffectRemove() {
+            _statusVFX.RemoveStatus();
             ChangeStacks(0);
         }
 

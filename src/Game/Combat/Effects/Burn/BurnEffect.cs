@@ -50,18 +50,18 @@ namespace NorraVan.Game.Combat.Effects.Burn
 
         protected override void OnEffectTick()
         {
-            // Example: base damage 5 with 3 stacks scales 15 through the owner's fire scaling.
+            // Example: base damage 5 with 3 stacks is 15, scaled once by DealDamage.
             _owner.DealDamage(_unit.Stats, new Damage
             {
                 Origin = _effectDefinition.DisplayName,
-                Value = _owner.CalculateScaledDamage(_effectDefinition.Stats.Damage * Stacks, DamageType.Fire),
+                Value = _effectDefinition.Stats.Damage * Stacks,
                 Type = DamageType.Fire
             });
         }
 
         protected override void OnEffectExpire()
         {
-            // Both expiry and removal report zero stacks, but only expiry removes the indicator.
+            // Both expiry and removal report zero stacks and remove the indicator.
             _statusVFX.RemoveStatus();
 
             ChangeStacks(0);
@@ -69,6 +69,7 @@ namespace NorraVan.Game.Combat.Effects.Burn
 
         public override void OnEffectRemove()
         {
+            _statusVFX.RemoveStatus();
             ChangeStacks(0);
         }
 
@@ -78,7 +79,7 @@ namespace NorraVan.Game.Combat.Effects.Burn
         }
 
         /// <summary>
-        /// Reported when a timer finishes, before Tick takes it out of the list, so the count still
+        /// Reported after Tick takes the finished timer out of the list, so the count no longer
         /// includes the expired stack.
         /// </summary>
         protected override void OnStackExpired()

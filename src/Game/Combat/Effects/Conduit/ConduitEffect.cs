@@ -66,14 +66,9 @@ namespace NorraVan.Game.Combat.Effects.Conduit
                 return damage;
             }
 
-            // Example: 0.25 turns 100 Storm damage into 125. Only the value, IgnoreArmor and
-            // Critical are copied into the new Damage.
-            return new Damage
-            {
-                Value = damage.Value * (1 + _effectDefinition.AdditionalDamage),
-                IgnoreArmor = damage.IgnoreArmor,
-                Critical = damage.Critical
-            };
+            // Example: 0.25 turns 100 Storm damage into 125; the other fields are kept.
+            damage.Value *= 1 + _effectDefinition.AdditionalDamage;
+            return damage;
         }
     }
 }

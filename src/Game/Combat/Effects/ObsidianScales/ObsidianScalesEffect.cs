@@ -120,11 +120,12 @@ namespace NorraVan.Game.Combat.Effects.ObsidianScales
             }
 
             // IgnorePipe is set to true, which matters because this damage must not be caught by
-            // StaggerDamage again.
+            // StaggerDamage again. DealDamage scales by the owner's power, so that scale is taken
+            // out first and only the held damage comes back.
             _owner.DealDamage(_unit.Stats, new Damage
             {
                 Origin = _effectDefinition.DisplayName,
-                Value = _damageTick,
+                Value = _damageTick / _owner.CalculateScaledDamage(1f, DamageType.Physical),
                 Type = DamageType.Physical,
                 IgnorePipe = true
             });

@@ -101,6 +101,7 @@ namespace NorraVan.Game.UI.TrackedObjects.HealthBar
     {
       name = "HealthBar: " + track.name;
       Tracked = track;
+      _firstTime = true;
       Tracked.Stats.Armor.OnValueChange.AddListener(HandleArmorDisplay);
       Tracked.Stats.ObservableHealth.OnValueChanged.AddListener(UpdateHealthBar);
       Tracked.EffectsSystem.OnStacksChanged.AddListener(UpdateStacksDisplay);

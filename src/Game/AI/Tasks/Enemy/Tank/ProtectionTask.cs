@@ -29,6 +29,7 @@ namespace NorraVan.Game.AI.Tasks.Enemy.Tank
 
         protected override void OnStop()
         {
+            this.agent.Unit.CombatSystem.AbilityFinished(this.agent.Unit.CombatSystem.GetSpecialAbility("Protect"));
             base.OnStop();
         }
     }
