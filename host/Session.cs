@@ -27,8 +27,8 @@ namespace NorraVan.Host
             SceneManager.LoadScene(World.BootScene);
             Engine.Step();
             Engine.RunAfterSceneLoad(typeof(Bootstrapper).Assembly);
+            // No print here: the first one (Program's) also shows the errors logged while booting.
             Wait(3f);
-            Screen.Changes();
         }
 
         public void Wait(float seconds)
