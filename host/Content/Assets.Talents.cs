@@ -97,7 +97,7 @@ namespace NorraVan.Host.Content
             var aura = Kit.Make("AuraDisplay", immolate.transform);
             area.SetActive(false);
             aura.SetActive(false);
-            immolate.Set("_areaDisplay", area).Set("_auraDisplay", aura).Set("_worldState", WorldState)
+            immolate.Set("_areaDisplay", area).Set("_auraDisplay", aura)
                 .Set("_statusIndicator", Kit.Make("ImmolateStatus", immolate.transform).Add<StatusIndicator>())
                 .Set("_immolateSfx", Sound("event:/Talents/Immolate")).Set("_burnEffect", Burn);
             Listen<UnitChannelListener, Unit>(immolate, DirectHit, immolate.IncreaseRange);
@@ -109,7 +109,7 @@ namespace NorraVan.Host.Content
             trailArea.Set("_worldState", WorldState).Set("_abilityStats", trailStats).Set("_burnEffectDefinition", Burn)
                 .Set("_boxCollider", Trigger<BoxCollider>(trailArea)).Set("_vfxObject", Vfx("GroundBurn"))
                 .Set("_groundBurnInterval", 0.25f);
-            trail.Set("_worldState", WorldState).Set("_areaEffectPrefab", trailArea);
+            trail.Set("_areaEffectPrefab", trailArea);
             Listen(trail, DodgeFinished, trail.Use);
 
             var wave = Define<WaveOfFlamesTalent>("WaveOfFlames", "Wave of Flames", TalentDiscipline.Fire, TalentQuality.Rare,
@@ -120,11 +120,11 @@ namespace NorraVan.Host.Content
             var waveArea = Kit.Make("WaveOfFlamesArea").Add<WaveOfFlamesAreaEffect>();
             var box = Trigger<BoxCollider>(waveArea);
             box.size = new Vector3(3, 1, 1);
-            waveArea.Set("_startFeedback", Kit.Make("WaveStart", waveArea.transform).Add<MMF_Player>())
+            waveArea.Set("_worldState", WorldState).Set("_startFeedback", Kit.Make("WaveStart", waveArea.transform).Add<MMF_Player>())
                 .Set("_endFeedback", Kit.Make("WaveEnd", waveArea.transform).Add<MMF_Player>())
-                .Set("_worldState", WorldState).Set("_waveOfFlamesTalent", Talents["WaveOfFlames"])
+                .Set("_waveOfFlamesTalent", Talents["WaveOfFlames"])
                 .Set("_burnEffectDefinition", Burn).Set("_boxCollider", box).Set("_trailObject", Kit.Make("Flames", waveArea.transform));
-            wave.Set("_worldState", WorldState).Set("_areaEffectPrefab", waveArea);
+            wave.Set("_areaEffectPrefab", waveArea);
         }
 
         private static void CreateStormTalents()
@@ -146,7 +146,7 @@ namespace NorraVan.Host.Content
                 Stats("LightningRod", custom: Stat("Effectiveness", AbilityStatType.Effectiveness, 0.5f)),
                 "Call Lightning and your critical hits strike every conduit enemy at {Effectiveness} strength.",
                 all: new[] { "CallLightning", "Conduit" });
-            rod.Set("_conduitEffect", Conduit).Set("_worldState", WorldState);
+            rod.Set("_conduitEffect", Conduit);
         }
 
         private static void CreateEarthTalents()
@@ -156,16 +156,16 @@ namespace NorraVan.Host.Content
                 "Shakes the ground around you for {Duration}: enemies in it take {Damage} {DamageType} every {Interval}.", 10);
             var quakeArea = Kit.Make("EarthquakeArea").Add<EarthquakeAreaEffect>();
             Trigger<SphereCollider>(quakeArea);
-            quakeArea.Set("_vfxObject", Vfx("Quake", quakeArea.transform)).Set("_aftershockVfxObject", Vfx("Aftershock", quakeArea.transform))
-                .Set("_worldState", WorldState).Set("_talent", Talents["Earthquake"])
+            quakeArea.Set("_worldState", WorldState).Set("_vfxObject", Vfx("Quake", quakeArea.transform)).Set("_aftershockVfxObject", Vfx("Aftershock", quakeArea.transform))
+                .Set("_talent", Talents["Earthquake"])
                 .Set("_stompSfx", Sound("event:/Talents/Stomp")).Set("_loopSfx", Sound("event:/Talents/EarthquakeLoop"));
             Listen<FloatChannelListener, float>(quakeArea, AddAftershockTime, quakeArea.AddTime);
-            quake.Set("_worldState", WorldState).Set("_areaEffectPrefab", quakeArea);
+            quake.Set("_areaEffectPrefab", quakeArea);
 
             var aftershock = Define<AftershockTalent>("Aftershock", "Aftershock", TalentDiscipline.Earth, TalentQuality.Common,
                 Stats("Aftershock", duration: 1), "Critical hits and slams lengthen an Earthquake you stand in by {Duration}.",
                 any: new[] { "Earthquake" });
-            aftershock.Set("_worldState", WorldState).Set("_onAddAftershockTime", AddAftershockTime);
+            aftershock.Set("_onAddAftershockTime", AddAftershockTime);
             Listen<Vector3ChannelListener, Vector3>(aftershock, SlamAttack, aftershock.SlamAttack);
 
             Define<ObsidianScaleTalent>("ObsidianScale", "Obsidian Scale", TalentDiscipline.Earth, TalentQuality.Epic,
@@ -177,7 +177,7 @@ namespace NorraVan.Host.Content
                     custom: Stat("StoredDamageUsage", AbilityStatType.PercentDamage, 0.5f)),
                 "Releases {StoredDamageUsage} of the damage your scales hold on every enemy within {Area}.", 8,
                 all: new[] { "ObsidianScale" });
-            pressure.Set("_worldState", WorldState).Set("_feedbacks", Kit.Make("Pressure", pressure.transform).Add<MMFeedbacks>())
+            pressure.Set("_feedbacks", Kit.Make("Pressure", pressure.transform).Add<MMFeedbacks>())
                 .Set("_obsidianScales", ObsidianScales).Set("_playerInputChannel", PlayerInput);
         }
 
@@ -186,7 +186,7 @@ namespace NorraVan.Host.Content
             var frenzy = Define<CrimsonFrenzyTalent>("CrimsonFrenzy", "Crimson Frenzy", TalentDiscipline.Blood, TalentQuality.Rare,
                 Stats("CrimsonFrenzy", duration: 6, custom: Stat("ChanceToApply", AbilityStatType.Effectiveness, 0.5f)),
                 "For {Duration} your hits have a {ChanceToApply} chance to make the enemy bleed.", 12);
-            frenzy.Set("_worldState", WorldState).Set("_bleedEffect", Bleed)
+            frenzy.Set("_bleedEffect", Bleed)
                 .Set("_aura", Kit.Make("FrenzyAura", frenzy.transform).Add<StatusIndicator>())
                 .Set("_light", Kit.Make("Light", frenzy.transform).Add<ParticleSystem>())
                 .Set("_vortex", Kit.Make("Vortex", frenzy.transform).Add<ParticleSystem>());
@@ -194,7 +194,7 @@ namespace NorraVan.Host.Content
 
             Define<DeepWoundsTalent>("DeepWounds", "Deep Wounds", TalentDiscipline.Blood, TalentQuality.Common,
                     Stats("DeepWounds"), "Critical hits make the enemy bleed.")
-                .Set("_worldState", WorldState).Set("_bleedEffect", Bleed).Set("_bleedSfx", Sound("event:/Talents/DeepWounds"));
+                .Set("_bleedEffect", Bleed).Set("_bleedSfx", Sound("event:/Talents/DeepWounds"));
 
             var bleeders = new[] { "CrimsonFrenzy", "DeepWounds" };
             var blood = Define<BloodInTheWaterTalent>("BloodInTheWater", "Blood in the Water", TalentDiscipline.Blood, TalentQuality.Epic,
@@ -203,20 +203,20 @@ namespace NorraVan.Host.Content
                 "Enemies with {NumberOfStacks} bleed stacks take {DamageBuff} more damage.", any: bleeders);
             var link = Kit.Make("BloodTrail").Add<BloodInTheWaterVFX>();
             link.Set("_line", link.gameObject.Add<LineRenderer>());
-            blood.Set("_worldState", WorldState).Set("_bleedEffect", Bleed).Set("_bloodInTheWaterTrailVFX", link);
+            blood.Set("_bleedEffect", Bleed).Set("_bloodInTheWaterTrailVFX", link);
             Listen<UnitEffectChannelListener, Game.ChannelSystem.Types.UnitEffect>(blood, StackApplied, blood.StackApplied);
 
             var butcher = Define<RelentlessButcherTalent>("RelentlessButcher", "Relentless Butcher", TalentDiscipline.Blood,
                 TalentQuality.Rare, Stats("RelentlessButcher", custom: Stat("DuplicateBleedChance", AbilityStatType.Effectiveness, 0.3f)),
                 "Each bleed stack has a {DuplicateBleedChance} chance to add another.", any: bleeders);
-            butcher.Set("_worldState", WorldState).Set("_bleedEffect", Bleed);
+            butcher.Set("_bleedEffect", Bleed);
             Listen<UnitEffectChannelListener, Game.ChannelSystem.Types.UnitEffect>(butcher, StackApplied, butcher.StackApplied);
 
             var burst = Define<SanguineBurstTalent>("SanguineBurst", "Sanguine Burst", TalentDiscipline.Blood, TalentQuality.Epic,
                 Stats("SanguineBurst", area: 4, custom: Stat("StacksToExplode", AbilityStatType.Misc, 3)),
                 "Bursts the target's bleed for damage by its stacks; at {StacksToExplode} stacks it also hits enemies within {Area}.",
                 8, SkillAimType.Target, any: bleeders);
-            burst.Set("_worldState", WorldState).Set("_bleedEffect", Bleed)
+            burst.Set("_bleedEffect", Bleed)
                 .Set("_bloodDetonationEffect", Kit.Make("BloodDetonation")).Set("_explosionEffect", Kit.Make("BloodExplosion"))
                 .Set("_burstSfx", Sound("event:/Talents/SanguineBurst")).Set("_explosionSfx", Sound("event:/Talents/SanguineExplosion"));
 
@@ -224,7 +224,7 @@ namespace NorraVan.Host.Content
                 Stats("ThirstForBlood", custom: new[] { Stat("BaseHeal", AbilityStatType.PercentHealing, 0.05f),
                     Stat("HealPerStack", AbilityStatType.PercentHealing, 0.02f) }),
                 "Heals you by {BaseHeal} of the damage you deal, and {HealPerStack} more per bleed stack on the enemy.");
-            thirst.Set("_worldState", WorldState).Set("_bleedEffect", Bleed);
+            thirst.Set("_bleedEffect", Bleed);
             Listen<DamageChannelListener, Damage>(thirst, PlayerDealtDamage, thirst.OnDamageDealt);
         }
 
@@ -252,7 +252,8 @@ namespace NorraVan.Host.Content
                         .Set("_audioEvent", Sound("event:/Talents/Cast" + name)));
             }
 
-            try { prefab.Set("_abilityStats", stats); } catch (MissingFieldException) { } // Obsidian Scale has none
+            foreach (var (field, value) in new (string, object)[] { ("_abilityStats", stats), ("_worldState", WorldState) })
+                try { prefab.Set(field, value); } catch (MissingFieldException) { }
             TalentStorage.All.Add(talent);
             Talents[name] = talent;
             return prefab;

@@ -54,7 +54,8 @@ namespace NorraVan.Host.Content
                 managers.Add<EncounterManager>().Set("_worldState", Assets.WorldState)
                     .Set("_combatLoopEventReference", Assets.Sound("event:/Music/CombatLoop"))
                     .Set("_combatLoopBossfightEventReference", Assets.Sound("event:/Music/CombatLoopBossfight"));
-                managers.Add<SpawnerManager>().Set("_worldState", Assets.WorldState).Set("_dangerIndicator", Assets.DangerIndicator);
+                managers.Add<SpawnerManager>().Set("_worldState", Assets.WorldState).Set("_dangerIndicator", Assets.DangerIndicator)
+                    .Set("_healthOrbPickup", Assets.HealthOrb).Set("_healthOrbDropSpawner", Assets.HealthOrbDrop);
                 var vfx = managers.Add<VFXManager>().Set("_worldState", Assets.WorldState).Set("_burnVFX", Assets.BurnVFX)
                     .Set("_conduitVFX", Assets.ConduitVFX).Set("_healVFX", Assets.HealVFX).Set("_bleedVFX", Assets.BleedVFX)
                     .Set("_stunVFX", Assets.StunVFX).Set("_hit", Assets.HitVFX).Set("_dash", Assets.DashVFX)

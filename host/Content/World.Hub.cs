@@ -3,6 +3,7 @@ using System.Linq;
 using Animancer;
 using EPOOutline;
 using MoreMountains.Feedbacks;
+using NodeCanvas.StateMachines;
 using NorraVan.Game.AI;
 using NorraVan.Game.ChannelSystem.Events;
 using NorraVan.Game.ChannelSystem.Listeners;
@@ -121,8 +122,13 @@ namespace NorraVan.Host.Content
 
         static partial void DescribeUnits(Dictionary<string, string> lines)
         {
-            foreach (var unit in Assets.WorldState.Units.ToList().Where(u => u))
-                lines[$"unit {unit.name}"] = DescribeUnit(unit);
+            // Numbered, so units of one prefab each keep a line.
+            var units = Assets.WorldState.Units.ToList().Where(u => u).ToList();
+            foreach (var unit in units)
+            {
+                var same = units.Where(u => u.name == unit.name).ToList();
+                lines[same.Count > 1 ? $"unit {unit.name} #{same.IndexOf(unit) + 1}" : $"unit {unit.name}"] = DescribeUnit(unit);
+            }
 
             foreach (var interactable in Object.FindObjectsOfType<Interactable>().Where(i => i.Get("_canInteract") is true))
                 lines[$"pickup {interactable.name}"] = At(interactable.transform.position);
@@ -147,7 +153,7 @@ namespace NorraVan.Host.Content
             var text = $"{At(unit.Position)} health {unit.CurrentHealth:0}/{unit.MaxHealth:0}";
             if (unit.IsDead) text += " DEAD";
             var bar = unit.HealthBarSystem.HealthBar;
-            if (bar != null && bar.IsAssigned)
+            if (bar != null && bar.IsAssigned && bar.Tracked == unit)
             {
                 text += $" | bar {((TMP_Text)bar.Get("_healthPointText")).text}";
                 if (((GameObject)bar.Get("_invulnerableDisplay")).activeSelf) text += " invulnerable";
@@ -163,6 +169,8 @@ namespace NorraVan.Host.Content
                 if (((CanvasGroup)bar.Get("_canvasGroup")).alpha < 1) text += " (dimmed)";
             }
             if (unit.SelectionSystem.IsSelected) text += " [targeted]";
+            var ai = unit.GetComponent<FSMOwner>();
+            if (ai != null) text += $" ({ai.CurrentStateName})";
             return text;
         }
     }

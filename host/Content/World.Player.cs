@@ -84,7 +84,7 @@ namespace NorraVan.Host.Content
                 foreach (var objective in quest.Objectives)
                 {
                     states.TryGetValue(objective, out var state);
-                    lines[$"quest {quest.QuestName} - {objective.ObjectiveName}"] = state == null ? "?" : state.Completed ? "done"
+                    lines[$"quest {quest.QuestName} - {objective.ObjectiveName}"] = state == null ? "quest complete" : state.Completed ? "done"
                         : objective.IsSingleAction ? "to do" : $"{state.Value:0}/{objective.MaxValue:0}";
                 }
             }
