@@ -46,12 +46,7 @@ namespace NorraVan.Host.Content
                     .Set("_outline", weapon.Add<Outlinable>());
                 pickup.OnInteract.AddListener(_ => pickup.Equip());
 
-                var power = Kit.Make("Initial Power-Up", null, new Vector3(6, 0, 4), 15);
-                var powerUp = power.Add<PowerUp>().Set("_lootObject", Kit.Make("Loot", power.transform))
-                    .Set("_powerUpChannel", Assets.PowerUpOffered).Set("_worldState", Assets.WorldState)
-                    .Set("_talentStorage", Assets.TalentStorage).Set("_feedbacks", power.Add<MMF_Player>())
-                    .Set("_outline", power.Add<Outlinable>());
-                power.SetActive(false);
+                var powerUp = MakePowerUp("Initial Power-Up", new Vector3(6, 0, 4));
 
                 var passage = MakePassage();
 
@@ -87,6 +82,20 @@ namespace NorraVan.Host.Content
         /// The north gate: a trigger before it that tells why it is closed, the gate itself (solid
         /// until available) and a trigger beyond it whose exit leads to the invasion.
         /// </summary>
+        /// <summary>
+        /// A power-up (interactables' layer 15), hidden until its quest step shows it.
+        /// </summary>
+        private static PowerUp MakePowerUp(string name, Vector3 position)
+        {
+            var power = Kit.Make(name, null, position, 15);
+            var powerUp = power.Add<PowerUp>().Set("_lootObject", Kit.Make("Loot", power.transform))
+                .Set("_powerUpChannel", Assets.PowerUpOffered).Set("_worldState", Assets.WorldState)
+                .Set("_talentStorage", Assets.TalentStorage).Set("_feedbacks", power.Add<MMF_Player>())
+                .Set("_outline", power.Add<Outlinable>());
+        power.SetActive(false);
+            return powerUp;
+        }
+
         private static Passage MakePassage()
         {
             var go = Kit.Make("North Passage", null, new Vector3(0, 0, 16));

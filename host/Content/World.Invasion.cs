@@ -1,6 +1,4 @@
 using System.Linq;
-using MoreMountains.Feedbacks;
-using EPOOutline;
 using NorraVan.Game.AI;
 using NorraVan.Game.Data;
 using NorraVan.Game.Gameplay.Level;
@@ -41,12 +39,7 @@ namespace NorraVan.Host.Content
                         Wave((east, Assets.SkeletonGuard), (grove, Assets.VineGrove)),
                         Wave((north, Assets.GnollWarband), (east, Assets.SkeletonGuard))));
 
-                var power = Kit.Make("Reward Power-Up", null, new Vector3(0, 0, 2), 15);
-                var powerUp = power.Add<PowerUp>().Set("_lootObject", Kit.Make("Loot", power.transform))
-                    .Set("_powerUpChannel", Assets.PowerUpOffered).Set("_worldState", Assets.WorldState)
-                    .Set("_talentStorage", Assets.TalentStorage).Set("_feedbacks", power.Add<MMF_Player>())
-                    .Set("_outline", power.Add<Outlinable>());
-                power.SetActive(false);
+                var powerUp = MakePowerUp("Reward Power-Up", new Vector3(0, 0, 2));
 
                 encounter.gameObject.Add<AuglenInvasion>().Set("_sceneLevel", Assets.InvasionLevel)
                     .Set("_invasionQuest", Assets.InvasionQuest).Set("_defendObjective", Assets.DefendAuglen)
