@@ -74,6 +74,7 @@ namespace NorraVan.Tests
             Assert.True(Dummy(2).CurrentHealth < 150);
             Play("demo reload;wait 4");
             Assert.Equal(150, Dummy(2).CurrentHealth, 0);
+            Assert.DoesNotContain("combat log", Play("look"));
             Play("demo slow");
             Assert.Equal(0.1f, Time.timeScale, 3);
         }

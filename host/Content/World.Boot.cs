@@ -32,8 +32,7 @@ namespace NorraVan.Host.Content
 
         static partial void RegisterBoot()
         {
-            CombatLog.Clear();
-            _dps = 0;
+            Numbers.Clear();
             Engine.SceneBuilders[BootScene] = () =>
             {
                 var camera = Kit.Make("Main Camera", null, new Vector3(0, 20, 0));
@@ -72,7 +71,9 @@ namespace NorraVan.Host.Content
                 managers.Add<InteractableManager>().Set("_worldState", Assets.WorldState)
                     .Set("_playerInputChannel", Assets.PlayerInput);
                 var log = managers.Add<CombatLogManager>();
-                // No UI class shows the combat log, so the host keeps its lines for the screen.
+                // No UI class shows the combat log, so the host keeps the new manager's lines for the screen.
+                CombatLog.Clear();
+                _dps = 0;
                 log.OnNewMessage.AddListener(line => CombatLog.Add(Regex.Replace(line, "<.*?>", "")));
                 log.OnDpsChanged.AddListener(dps => _dps = dps);
             };

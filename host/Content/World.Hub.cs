@@ -131,16 +131,10 @@ namespace NorraVan.Host.Content
 
         static partial void DescribeUnits(Dictionary<string, string> lines)
         {
-            // Numbered, so units of one prefab each keep a line.
-            var units = Assets.WorldState.Units.ToList().Where(u => u).ToList();
-            foreach (var unit in units)
-            {
-                var same = units.Where(u => u.name == unit.name).ToList();
-                lines[same.Count > 1 ? $"unit {unit.name} #{same.IndexOf(unit) + 1}" : $"unit {unit.name}"] = DescribeUnit(unit);
-            }
-
-            foreach (var interactable in Object.FindObjectsOfType<Interactable>().Where(i => i.Get("_canInteract") is true))
-                lines[$"pickup {interactable.name}"] = At(interactable.transform.position);
+            foreach (var (key, unit) in Numbered("unit", Assets.WorldState.Units.ToList().Where(u => u)))
+                lines[key] = DescribeUnit(unit);
+            foreach (var (key, interactable) in Numbered("pickup", Object.FindObjectsOfType<Interactable>().Where(i => i.Get("_canInteract") is true)))
+                lines[key] = At(interactable.transform.position);
             foreach (var passage in Object.FindObjectsOfType<Passage>())
                 lines[$"passage {passage.name}"] = $"{passage.State} at {At(passage.transform.position)}";
             foreach (var smith in Object.FindObjectsOfType<Blacksmith>())
@@ -149,6 +143,30 @@ namespace NorraVan.Host.Content
                 lines["combo panel"] = string.Join(" | ", new[] { "_inCombat", "_delta", "_atkRng", "_cmbRng" }
                     .Select(f => (TMP_Text)combo.Get(f))
                     .Select(t => t.text + (t.color.Equals((Color)(Color32)combo.Get("_negative")) ? " (off)" : "")));
+        }
+
+        private static readonly Dictionary<Object, int> Numbers = new Dictionary<Object, int>();
+        private static readonly HashSet<Object> ShownNumbered = new HashSet<Object>();
+
+        /// <summary>
+        /// Keys for things of one kind, so that things of one name each keep a line: a thing is
+        /// numbered once another of its name is beside it, and keeps its number while it lives.
+        /// </summary>
+        private static IEnumerable<(string, T)> Numbered<T>(string kind, IEnumerable<T> things) where T : Object
+        {
+            foreach (var gone in Numbers.Keys.Where(o => !o).ToList())
+            {
+                Numbers.Remove(gone);
+                ShownNumbered.Remove(gone);
+            }
+            var list = things.ToList();
+            foreach (var thing in list.Where(t => !Numbers.ContainsKey(t)))
+                Numbers[thing] = Enumerable.Range(1, Numbers.Count + 1).First(n => !Numbers.Any(p => p.Key.name == thing.name && p.Value == n));
+            foreach (var thing in list)
+            {
+                if (list.Count(t => t.name == thing.name) > 1) ShownNumbered.Add(thing);
+                yield return (ShownNumbered.Contains(thing) ? $"{kind} {thing.name} #{Numbers[thing]}" : $"{kind} {thing.name}", thing);
+            }
         }
 
         private static string At(Vector3 p) => $"({p.x:0.0}, {p.z:0.0})";
