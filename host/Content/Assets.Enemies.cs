@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using MoreMountains.Feedbacks;
 using EPOOutline;
@@ -15,7 +14,6 @@ using NorraVan.Game.Data;
 using NorraVan.Game.Enums;
 using NorraVan.Game.Enums.Tags;
 using NorraVan.Game.Gameplay;
-using NorraVan.Game.Gameplay.VFX;
 using NorraVan.Game.Level.Interactable;
 using NodeCanvas.Framework;
 using NodeCanvas.StateMachines;
@@ -187,9 +185,6 @@ namespace NorraVan.Host.Content
         /// </summary>
         private static void CreateHealthOrb()
         {
-            VFXObject Vfx(string name, Transform parent) =>
-                Kit.Make(name, parent).Add<VFXObject>().Set("_components", new List<VFXObjectComponent>());
-
             var orb = Kit.Make("Health Orb", null, default, 15);
             HealthOrb = orb.Add<HealthOrbPickup>().Set("_healEffect", Heal).Set("_timeToLive", 10f)
                 .Set("_vfx", Vfx("Glow", orb.transform)).Set("_feedbacks", orb.Add<MMF_Player>()).Set("_outline", orb.Add<Outlinable>());
@@ -198,7 +193,7 @@ namespace NorraVan.Host.Content
             HealthOrbDrop = drop.Add<DropSpawner>().Set("_freeSpaceDetection", drop.Add<FreeSpaceDetection>()
                     .Set("_minRange", 1f).Set("_maxRange", 3f))
                 .Set("_bezierPathCreator", drop.Add<BezierPathCreator>()).Set("_pathFollower", drop.Add<PathFollower>())
-                .Set("_trailVFXObject", Vfx("Health Orb Trail", null));
+                .Set("_trailVFXObject", Vfx("Health Orb Trail"));
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using Animancer;
 using EPOOutline;
 using NorraVan.Game.AI;
@@ -44,24 +43,18 @@ namespace NorraVan.Host.Content
             InvasionLevel = Kit.Asset<SceneLevel>("InvasionOfAuglen").Set("_level", Levels.InvasionOfAuglen).Set("_requirePlayer", true);
 
             var heal = Kit.Asset<HealEffectDefinition>("Dummy Heal").Set("_displayName", "Heal")
-                .Set("_abilityStats", Stats("Dummy Heal", 1f, 1f, ("RestoreHealthPercentage", 0.05f)));
+                .Set("_abilityStats", Stats("Dummy Heal", duration: 1, interval: 1,
+                    custom: Stat("RestoreHealthPercentage", AbilityStatType.PercentHealing, 0.05f)));
             // Base armor 10 times (1 + 10) is above 100: invulnerable while it lasts.
             var protection = Kit.Asset<ProtectedEffectDefinition>("Dummy Protection").Set("_displayName", "Protected")
-                .Set("_abilityStats", Stats("Dummy Protection", 4f, 0.5f, ("Armor", 10f)));
+                .Set("_abilityStats", Stats("Dummy Protection", duration: 4, interval: 0.5f,
+                    custom: Stat("Armor", AbilityStatType.StatBuff, 10)));
             TrainingDummy = MakeUnitPrefab("Training Dummy", typeof(TrainingDummy), 150f, armor: 10f, canBeMoved: false);
             TrainingDummy.GetComponent<TrainingDummy>().Set("_healEffectDefinition", heal).Set("_protectedEffectDefinition", protection);
         }
 
         private static Objective Objective(string name, ObjectiveType type, float max) =>
             Kit.Asset<Objective>(name).Set("_objectiveName", name).Set("_objectiveType", type).Set("_maxValue", max);
-
-        public static AbilityStats Stats(string name, float duration, float interval, params (string Name, float Value)[] custom)
-        {
-            var stats = Kit.Asset<AbilityStats>(name).Set("_duration", duration).Set("_interval", interval);
-            var list = new List<AbilityStat>();
-            foreach (var (key, value) in custom) list.Add(new AbilityStat { Name = key, Value = value });
-            return stats.Set("_customStats", list);
-        }
 
         /// <summary>
         /// A unit prefab (call inside Engine.Assets()): Unit with all its systems, stats, a solid

@@ -285,14 +285,11 @@ namespace NorraVan.Host.Content
         }
 
         private static void Listen<TListener, T>(Component owner, ScriptableObject channel, UnityAction<T> response)
-            where TListener : Component
-        {
-            var listener = owner.gameObject.Add<TListener>().Set("_channel", channel);
-            ((UnityEvent<T>)listener.Get("_response")).AddListener(response);
-        }
+            where TListener : MonoBehaviour =>
+            Listen<TListener, UnityEvent<T>>(owner.gameObject, channel).AddListener(response);
 
         private static void Listen(Component owner, ScriptableObject channel, UnityAction response) =>
-            ((UnityEvent)owner.gameObject.Add<VoidChannelListener>().Set("_channel", channel).Get("_response")).AddListener(response);
+            Listen<VoidChannelListener, UnityEvent>(owner.gameObject, channel).AddListener(response);
 
         /// <summary>
         /// Screen lines of the player's talents: the four skill slots with their cooldowns, the aim

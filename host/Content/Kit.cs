@@ -18,23 +18,18 @@ namespace NorraVan.Host.Content
         /// </summary>
         public static T Set<T>(this T target, string field, object value)
         {
-            for (var type = target.GetType(); type != null; type = type.BaseType)
-            {
-                var info = type.GetField(field, FieldFlags | BindingFlags.DeclaredOnly);
-                if (info == null) continue;
-                info.SetValue(target, value);
-                return target;
-            }
-
-            throw new MissingFieldException(target.GetType().Name, field);
+            Field(target, field).SetValue(target, value);
+            return target;
         }
 
-        public static object Get(this object target, string field)
+        public static object Get(this object target, string field) => Field(target, field).GetValue(target);
+
+        private static FieldInfo Field(object target, string field)
         {
             for (var type = target.GetType(); type != null; type = type.BaseType)
             {
                 var info = type.GetField(field, FieldFlags | BindingFlags.DeclaredOnly);
-                if (info != null) return info.GetValue(target);
+                if (info != null) return info;
             }
 
             throw new MissingFieldException(target.GetType().Name, field);

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Text.RegularExpressions;
 using Cinemachine;
 using FMODUnity;
 using MoreMountains.Tools;
@@ -74,7 +73,7 @@ namespace NorraVan.Host.Content
                 // No UI class shows the combat log, so the host keeps the new manager's lines for the screen.
                 CombatLog.Clear();
                 _dps = 0;
-                log.OnNewMessage.AddListener(line => CombatLog.Add(Regex.Replace(line, "<.*?>", "")));
+                log.OnNewMessage.AddListener(line => CombatLog.Add(Plain(line)));
                 log.OnDpsChanged.AddListener(dps => _dps = dps);
             };
         }
@@ -183,8 +182,7 @@ namespace NorraVan.Host.Content
                 .Set("_fadeTime", 0.5f).Set("_powerSelectionPopup", powerPopup).Set("_abilityManagementPopup", abilityPopup)
                 .Set("_playerInputChannel", Assets.PlayerInput).Set("_worldState", Assets.WorldState);
             Assets.Listen<PowerUpChannelListener, UnityPowerUpEvent>(ui.gameObject, Assets.PowerUpOffered).AddListener(manager.ShowPowerUpSelection);
-            var panel = ui.gameObject.Add<VoidChannelListener>().Set("_channel", Assets.OpenAbilityPanel);
-            ((UnityEvent)panel.Get("_response")).AddListener(manager.ShowAbilityManagement);
+            Assets.Listen<VoidChannelListener, UnityEvent>(ui.gameObject, Assets.OpenAbilityPanel).AddListener(manager.ShowAbilityManagement);
         }
     }
 }

@@ -28,8 +28,7 @@ namespace NorraVan.Host.Content
         {
             Engine.SceneBuilders["AuglenHub"] = () =>
             {
-                Kit.Make("Ground", null, default, 3).Add<BoxCollider>().Set("center", new Vector3(0, -0.5f, 0))
-                    .Set("size", new Vector3(60, 1, 60));
+                Block("Ground", new Vector3(0, -0.5f, 0), new Vector3(60, 1, 60));
                 Kit.Make("Player Spawn Point").Add<PlayerSpawnPoint>();
 
                 var dummies = new Unit[3];
@@ -79,10 +78,6 @@ namespace NorraVan.Host.Content
         }
 
         /// <summary>
-        /// The north gate: a trigger before it that tells why it is closed, the gate itself (solid
-        /// until available) and a trigger beyond it whose exit leads to the invasion.
-        /// </summary>
-        /// <summary>
         /// A power-up (interactables' layer 15), hidden until its quest step shows it.
         /// </summary>
         private static PowerUp MakePowerUp(string name, Vector3 position)
@@ -92,10 +87,14 @@ namespace NorraVan.Host.Content
                 .Set("_powerUpChannel", Assets.PowerUpOffered).Set("_worldState", Assets.WorldState)
                 .Set("_talentStorage", Assets.TalentStorage).Set("_feedbacks", power.Add<MMF_Player>())
                 .Set("_outline", power.Add<Outlinable>());
-        power.SetActive(false);
+            power.SetActive(false);
             return powerUp;
         }
 
+        /// <summary>
+        /// The north gate: a trigger before it that tells why it is closed, the gate itself (solid
+        /// until available) and a trigger beyond it whose exit leads to the invasion.
+        /// </summary>
         private static Passage MakePassage()
         {
             var go = Kit.Make("North Passage", null, new Vector3(0, 0, 16));

@@ -46,7 +46,7 @@ namespace NorraVan.Host.Content
         {
             foreach (var text in Object.FindObjectsOfType<TMP_Text>())
                 if (!string.IsNullOrEmpty(text.text) && Visible(text.transform))
-                    lines[Path(text.transform)] = Regex.Replace(text.text, "<.*?>", "");
+                    lines[Path(text.transform)] = Plain(text.text);
 
             foreach (var toggle in Object.FindObjectsOfType<ControllerChangeToggle>())
                 lines["control scheme icon"] = ((Image)toggle.Get("_keybindIcon")).sprite?.name ?? "none";
@@ -71,6 +71,11 @@ namespace NorraVan.Host.Content
             }
             return onCanvas;
         }
+
+        /// <summary>
+        /// The text without its rich-text tags.
+        /// </summary>
+        private static string Plain(string text) => Regex.Replace(text, "<.*?>", "");
 
         private static string Path(Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
 
