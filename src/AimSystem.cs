@@ -42,6 +42,11 @@ namespace NorraVan {
             _targetAim.OnAim.AddListener(SetCurrentAim);
         }
 
+        // The input channel outlives this system, so the listener goes with it.
+        private void OnDestroy() {
+            _playerInputChannel.OnPerformConfirm.RemoveListener(UseTarget);
+        }
+
         private void SetCurrentAim(Aim current) {
             _currentAim = current;
         }
@@ -119,9 +124,10 @@ namespace NorraVan {
         }
         
         private void UseTarget() {
-            // Time is restored even when there is no current aim to confirm.
+            // Time is restored even when there is no active aim to confirm. An aim that has ended
+            // stays current (OnAim fires on its end too), so only an active one is confirmed.
             LeaveFocusMode();
-            if (_currentAim == null) {
+            if (_currentAim == null || !_currentAim.Active) {
                 return;
             }
             AimData = _currentAim.GetAimData();

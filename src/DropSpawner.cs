@@ -38,7 +38,7 @@ namespace NorraVan
                 _tempVFXTrail.DelayedDispose(3f);
             }
             
-            Singleton<SpawnerManager>.Instance.SpawnHealthOrb(transform.TransformPoint(_freeSpaceDetection.SelectedPosition));
+            Singleton<SpawnerManager>.Instance.SpawnHealthOrb(transform.position + _freeSpaceDetection.SelectedPosition);
             // The spawner removes itself one second after the drop; each spawner yields one orb.
             Destroy(gameObject, 1f);
         }

@@ -26,7 +26,7 @@ namespace NorraVan
         private Collider[] _hits = new Collider[20];
         
         public Vector3 SelectedPosition { get; private set; }
-        public Vector3 SelectedInWorldPosition => transform.TransformPoint(SelectedPosition);
+        public Vector3 SelectedInWorldPosition => transform.position + SelectedPosition;
         public float MaxRange => _maxRange;
 
         private void CreateRandomPositions()

@@ -9,6 +9,7 @@ using NorraVan.Game.Level.Interactable;
 using NorraVan.Game.Managers;
 using NorraVan.Game.Utils;
 using UnityEngine;
+using UnityEngine.Events;
 
 namespace NorraVan
 {
@@ -33,6 +34,9 @@ namespace NorraVan
         [SerializeField] private WavedEncounter _auglenInvasionEncounter;
         [SerializeField] private PowerUp _initialPowerUp;
 
+        private UnitChannelDirectListener _testWeaponOnTrainingDummies;
+        private UnityAction<Objective> _strikeTrainingDummyCompleted;
+
         private void Awake()
         {
             // Adds the quest one second after Awake rather than immediately, so the quest and its
@@ -51,24 +55,35 @@ namespace NorraVan
             Singleton<QuestManager>
                 .Instance.AddQuest(_journeyPreparationQuest);
             // Listeners setup 
-            var testWeaponOnTrainingDummies =
+            _testWeaponOnTrainingDummies =
                 new UnitChannelDirectListener(TestWeaponOnTrainingDummies);
             // - Strike training dummies
-            _strikeTrainingDummyObjective.OnComplete.AddListener((o) =>
+            _strikeTrainingDummyCompleted = (o) =>
             {
                 // Once the strike objective completes, further dummy hits stop reporting progress.
-                _onDirectHitChannel.UnregisterListener(testWeaponOnTrainingDummies);
+                _onDirectHitChannel.UnregisterListener(_testWeaponOnTrainingDummies);
                 _notificationChannel.Raise(
                     "A warning signal rings out! Head to the North Gate and defend it before it's too late.");
                 // - Pick Power
                 _initialPowerUp.gameObject.SetActive(true);
-            });
+            };
+            _strikeTrainingDummyObjective.OnComplete.AddListener(_strikeTrainingDummyCompleted);
             // - Get to the North Border
             _northTownExitPassage.OnPassageExit.AddListener(CompleteExitTownObjective);
 
             // Registered last, after the completion handler is attached, so no hit is counted
             // before the objective knows what to do when it completes.
-            _onDirectHitChannel.RegisterListener(testWeaponOnTrainingDummies);
+            _onDirectHitChannel.RegisterListener(_testWeaponOnTrainingDummies);
+        }
+
+        /// <summary>
+        /// The channel and the objective outlive the scene, so what this quest hung on them is
+        /// taken off with it.
+        /// </summary>
+        private void OnDestroy()
+        {
+            _onDirectHitChannel.UnregisterListener(_testWeaponOnTrainingDummies);
+            _strikeTrainingDummyObjective.OnComplete.RemoveListener(_strikeTrainingDummyCompleted);
         }
 
         public void PowerPicked(Interactable powerUp)

@@ -73,6 +73,19 @@ namespace NorraVan.Tests
         }
 
         [Fact]
+        public void AFinishedAbilityNoLongerCountsAsInPreparation()
+        {
+            Engine.Reset();
+            var bolt = Ability("Bolt", cooldown: 1f);
+            var slam = Ability("Slam");
+            var combat = Enemy(bolt, slam);
+            // A casted ability interrupted while its indicator was filling.
+            combat.TogglePreparation(bolt);
+            combat.AbilityFinished(bolt);
+            Assert.True(combat.CanUse(slam));
+        }
+
+        [Fact]
         public void ProtectCanBeUsedAgainAfterItsCooldown()
         {
             Engine.Reset();

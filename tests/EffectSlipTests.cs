@@ -62,6 +62,12 @@ namespace NorraVan.Tests
             effects.Apply(bleed, owner);
             Run(0.6f);
             Assert.Equal(new[] { 1, 2, 1 }, reported);
+
+            // A stack added to an effect without a lifetime.
+            var burn = Definition<BurnEffectDefinition>(1f, 0.25f).Set("_isInfinite", true);
+            effects.Apply(burn, owner);
+            effects.Apply(burn, owner);
+            Assert.Equal(2, effects.NumberOfStacks(burn));
         }
 
         [Fact]
@@ -83,10 +89,17 @@ namespace NorraVan.Tests
         {
             Engine.Reset();
             var player = Target(out var effects, power: 1f);
-            effects.Apply(Definition<ObsidianScalesEffectDefinition>(10f, 0.5f, stat: "DamageBumpTime", value: 1f), player.Stats);
+            var scales = Definition<ObsidianScalesEffectDefinition>(10f, 0.5f, stat: "DamageBumpTime", value: 1f);
+            effects.Apply(scales, player.Stats);
             Stats(100f).DealDamage(player, new Damage { Value = 10f });
             Run(3f);
             Assert.Equal(90f, player.CurrentHealth, 3);
+            // Once the scales are gone, damage lands at once.
+            effects.Clear(scales);
+            Run(0.1f);
+            Stats(100f).DealDamage(player, new Damage { Value = 10f });
+            Run(0.1f);
+            Assert.Equal(80f, player.CurrentHealth, 3);
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System.Linq;
 using NorraVan.Game.AI;
 using NorraVan.Host;
 using NorraVan.Host.Content;
+using Qualador.Library.ChannelSystem.Channels;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -10,6 +11,12 @@ namespace NorraVan.Tests
 {
     public class HubTests
     {
+        private class Notices : IChannelListener<string>
+        {
+            public int Count;
+            public void OnEventRaised(string item) => Count++;
+        }
+
         private readonly Session _session = new Session();
 
         // Runs the commands (";"-separated) and returns all they printed.
@@ -42,6 +49,16 @@ namespace NorraVan.Tests
         }
 
         [Fact]
+        public void TheAvatarStopsAtItsTargetAndWalksAwayFromIt()
+        {
+            Play(ToDummy + "move 0 1;wait 1");
+            var z = Assets.WorldState.PlayerAvatar.Position.z;
+            Assert.True(z < 7.1f);
+            Play("move 0 -1;wait 1");
+            Assert.True(Assets.WorldState.PlayerAvatar.Position.z < z - 1);
+        }
+
+        [Fact]
         public void TheNearestUnitIsTargeted()
         {
             Play("scheme gamepad;wait 0.2");
@@ -58,7 +75,11 @@ namespace NorraVan.Tests
             var screen = Play(ToDummy + "attack;wait 0.3;attack;wait 0.3;attack;wait 1;click 1 15;wait 6");
             Assert.Contains("A warning signal rings out!", screen);
             Assert.Contains("You’re not ready to venture this way yet.", screen);
-            screen = Play("click 6 4;wait 7;ui down;ui up;select;wait 1");
+            // The first select comes as the popup starts to fade in, before a card is highlighted.
+            screen = Play("click 6 4");
+            for (var i = 0; i < 100 && !screen.Contains("Power Selection/Card 1/Name"); i++) screen += _session.Run("wait 0.05");
+            screen += Play("select;wait 2;ui down;ui up;select;wait 1");
+            Assert.DoesNotContain("NullReferenceException", screen);
             Assert.Contains("popup cursor: ", screen);
             Assert.Contains("UI/HUD/Level: 1", screen);
             Assert.Contains("Power Acquired", screen);
@@ -75,6 +96,12 @@ namespace NorraVan.Tests
             Play("demo reload;wait 4");
             Assert.Equal(150, Dummy(2).CurrentHealth, 0);
             Assert.DoesNotContain("combat log", Play("look"));
+            // The reloaded hub plays on: the strikes count, and the quest's notice comes once.
+            var notices = new Notices();
+            Assets.Notification.RegisterListener(notices);
+            var screen = Play(ToDummy + "attack;wait 0.3;attack;wait 0.3;attack;wait 1");
+            Assert.Contains("Strike the training dummies: done", screen);
+            Assert.Equal(1, notices.Count);
             Play("demo slow");
             Assert.Equal(0.1f, Time.timeScale, 3);
         }

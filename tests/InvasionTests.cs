@@ -200,6 +200,13 @@ namespace NorraVan.Tests
             Assert.True(gnoll.StatusSystem.IsStunned && gnoll.Position.z > -6);
             session.Wait(2);
             Assert.NotEqual("Stunned", State(gnoll));
+
+            // A unit that cannot be moved, stunned while its knockback runs, stays stunned.
+            gnoll.Stats.Set("_canBeMoved", false);
+            gnoll.StatusSystem.Knockback(3);
+            gnoll.StatusSystem.Stun(2);
+            TestKit.Run(0.6f);
+            Assert.True(gnoll.StatusSystem.IsStunned);
         }
 
         [Fact]
@@ -227,6 +234,14 @@ namespace NorraVan.Tests
             TestKit.Run(4, () => most = Mathf.Max(most, Player.Stats.Health));
             Assert.Equal(120, most);
             Assert.True(!gnoll);
+
+            // An orb left until it expires heals no one.
+            Singleton<SpawnerManager>.Instance.SpawnHealthOrb(new Vector3(orb.x + 3, 0, orb.z));
+            session.Wait(11);
+            Player.Stats.ObservableHealth.Value = 100;
+            session.Run($"click {orb.x + 3} {orb.z}");
+            session.Wait(4);
+            Assert.Equal(100, Player.Stats.Health);
         }
 
         [Fact]

@@ -31,6 +31,14 @@ namespace NorraVan.Tests
             Assert.Equal(Vector3.zero, detection.SelectNotCollidingPoint());
             rock.enabled = false;
             Assert.NotEqual(Vector3.zero, detection.SelectNotCollidingPoint());
+
+            // A turned detector: the world point is the one that was checked, west of a rock that
+            // fills the east.
+            rock.enabled = true;
+            rock.transform.position = new Vector3(16f, 0f, 0f);
+            detection.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+            detection.SelectNotCollidingPoint();
+            Assert.True(detection.SelectedInWorldPosition.x < 0f);
         }
 
         [Fact]

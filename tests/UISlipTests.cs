@@ -32,13 +32,14 @@ namespace NorraVan.Tests
             .Set("_stats", Kit.Asset<AbilityStats>(name).Set("_customStats", new List<AbilityStat>()));
 
         // The shared backdrop; popups open through it and show once it has dimmed (1 s).
-        static void Popups(UIPowerSelectionPopup power, UIActiveAbilityManagementPopup abilities)
+        static UIPopupManager Popups(UIPowerSelectionPopup power, UIActiveAbilityManagementPopup abilities)
         {
             var go = Off("popups");
-            go.Add<UIPopupManager>().Set("_popupContent", new GameObject("content"))
+            var manager = go.Add<UIPopupManager>().Set("_popupContent", new GameObject("content"))
                 .Set("_dimmedScreen", new GameObject("dim").Add<CanvasGroup>())
                 .Set("_powerSelectionPopup", power).Set("_abilityManagementPopup", abilities);
             go.SetActive(true);
+            return manager;
         }
 
         [Fact]
@@ -66,16 +67,28 @@ namespace NorraVan.Tests
             var world = Kit.Asset<WorldState>("world");
             world.StackableEffectDefinitions = new StackableEffectDefinitions { Bleed = Kit.Asset<BleedEffectDefinition>("Bleed"),
                 Burn = Kit.Asset<BurnEffectDefinition>("Burn"), Conduit = Kit.Asset<ConduitEffectDefinition>("Conduit") };
-            var gnoll = Off("gnoll");
-            gnoll.transform.position = new Vector3(5f, 0f, 3f);
-            var unit = gnoll.Add<Unit>().Set("_stats", Stats(100f)).Set("_worldState", world)
-                .Set("_effectsSystem", gnoll.Add<EffectsSystem>()).Set("_statusSystem", gnoll.Add<StatusSystem>())
-                .Set("_healthBarSystem", gnoll.Add<HealthBarSystem>().Set("_focusPoint", gnoll.transform));
-            unit.EffectsSystem.Register(unit, unit);
-            unit.StatusSystem.Register(unit);
-            bar.Assign(unit);
+            Unit Gnoll(Vector3 at)
+            {
+                var gnoll = Off("gnoll");
+                gnoll.transform.position = at;
+                var unit = gnoll.Add<Unit>().Set("_stats", Stats(100f)).Set("_worldState", world)
+                    .Set("_effectsSystem", gnoll.Add<EffectsSystem>()).Set("_statusSystem", gnoll.Add<StatusSystem>())
+                    .Set("_healthBarSystem", gnoll.Add<HealthBarSystem>().Set("_focusPoint", gnoll.transform));
+                unit.EffectsSystem.Register(unit, unit);
+                unit.StatusSystem.Register(unit);
+                return unit;
+            }
+
+            var first = Gnoll(new Vector3(5f, 0f, 3f));
+            bar.Assign(first);
             Engine.Step();
-            Assert.Equal((Vector2)camera.WorldToScreenPoint(unit.Position), ((RectTransform)bar.transform).anchoredPosition);
+            Assert.Equal((Vector2)camera.WorldToScreenPoint(first.Position), ((RectTransform)bar.transform).anchoredPosition);
+
+            // Released and given to another unit, the bar no longer follows the first one's health.
+            bar.Unassign();
+            bar.Assign(Gnoll(new Vector3(-5f, 0f, 3f)));
+            first.Stats.ObservableHealth.Value = 40f;
+            Assert.NotEqual("40", text.text);
         }
 
         [Fact]
@@ -104,6 +117,23 @@ namespace NorraVan.Tests
             Run(1.2f);
             input.OnMove.Invoke(Vector2.down);
             Assert.True(cards[0].ActiveRow);
+        }
+
+        [Fact]
+        public void APopupOpenedWhileTheLastOneFadesOutStaysOpen()
+        {
+            Engine.Reset();
+            var channel = Kit.Asset<PlayerInputChannel>("input");
+            var manager = Popups(Off("power").Add<UIPowerSelectionPopup>(),
+                Off("abilities").Add<UIActiveAbilityManagementPopup>()).Set("_playerInputChannel", channel);
+            var content = (GameObject)manager.Get("_popupContent");
+            manager.BackdropFadeIn();
+            Run(1.2f);
+            manager.BackdropFadeOut();
+            Run(0.5f);
+            manager.BackdropFadeIn();
+            Run(0.7f);
+            Assert.True(content.activeSelf);
         }
 
         [Fact]

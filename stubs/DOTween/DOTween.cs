@@ -50,6 +50,7 @@ namespace DG.Tweening
         private readonly Action<float> _apply;
         private float _elapsed;
         private bool _started;
+        internal bool Killed;
 
         internal Tween(UnityEngine.Object target, float duration, Action startup, Action<float> apply)
         {
@@ -65,8 +66,8 @@ namespace DG.Tweening
             bool done = true;
             try
             {
-                // A tween whose target was destroyed is dropped silently.
-                done = ((object)Target != null && Target == null) || Step(Time.deltaTime);
+                // A killed tween, or one whose target was destroyed, is dropped silently.
+                done = Killed || ((object)Target != null && Target == null) || Step(Time.deltaTime);
             }
             catch (Exception e)
             {
@@ -140,6 +141,15 @@ namespace DG.Tweening
         {
             tween.Completed = action;
             return tween;
+        }
+    }
+
+    public static class TweenExtensions
+    {
+        /// <summary>Stops the tween where it is; its OnComplete does not run.</summary>
+        public static void Kill(this Tween tween)
+        {
+            tween.Killed = true;
         }
     }
 

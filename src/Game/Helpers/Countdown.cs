@@ -91,6 +91,7 @@ namespace NorraVan.Game.Helpers
         {
             _state = CountdownState.Stopped;
             _currentTime = _duration;
+            _lastRaisedSecond = 0;
         }
 
         public void Restart()

@@ -38,7 +38,7 @@ namespace NorraVan.Game.Indicator
             if (_settings.Owner)
             {
                 OnDangerIndicatorDone.AddListener(InvokeOnDangerIndicatorDone);
-                _settings.Owner.Stats.OnDeath.AddListener(() => { Destroy(gameObject); });
+                _settings.Owner.Stats.OnDeath.AddListener(Dispose);
             }
         }
 
@@ -57,6 +57,14 @@ namespace NorraVan.Game.Indicator
         public void Dispose()
         {
             Destroy(gameObject);
+        }
+
+        private void OnDestroy()
+        {
+            if (_settings.Owner)
+            {
+                _settings.Owner.Stats.OnDeath.RemoveListener(Dispose);
+            }
         }
     }
 }

@@ -56,8 +56,8 @@ namespace NorraVan.Game.Managers
         private void EncounterFinished()
         {
             _combatLoop.stop(STOP_MODE.ALLOWFADEOUT);
-            // The wave-complete listener is left attached to the encounter here.
             _wavedEncounter.OnFinished.RemoveListener(EncounterFinished);
+            _wavedEncounter.OnWaveComplete.RemoveListener(EncounterProgress);
             OnEncounterCompleted.Invoke(_wavedEncounter);
         }
     }

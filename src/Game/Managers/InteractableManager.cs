@@ -24,6 +24,9 @@ namespace NorraVan.Game.Managers
 
         private void Start() => _playerInputChannel.OnPerformInteract.AddListener(Interact);
 
+        // The input channel outlives the manager, so the listener goes with it.
+        private void OnDestroy() => _playerInputChannel.OnPerformInteract.RemoveListener(Interact);
+
         private void Interact()
         {
             var interactables = FindInteractablesInRange();

@@ -194,9 +194,10 @@ namespace NorraVan.Game.Player
             switch (_state)
             {
                 case PlayerStates.Locomotion:
-                    // Locomotion movement stops once within one unit of the target, keeping the
-                    // player from walking into it.
-                    if (_playerAvatar.TargetedUnit == null || _playerAvatar.TargetedUnit.DistanceToPlayer > 1f)
+                    // Locomotion movement toward the target stops once within one unit of it, keeping
+                    // the player from walking into it; moving away is always allowed.
+                    if (_playerAvatar.TargetedUnit == null || _playerAvatar.TargetedUnit.DistanceToPlayer > 1f
+                        || Vector3.Dot(_animator.deltaPosition, _playerAvatar.TargetedUnit.Position - transform.position) <= 0f)
                     {
                         // Root motion from the mixer is multiplied by the Speed stat, so a Speed
                         // of zero freezes the player.

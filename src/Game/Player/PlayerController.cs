@@ -84,6 +84,7 @@ namespace NorraVan.Game.Player
             // The cooldown length is read from _dodgeTime once here, so changing _dodgeTime
             // afterwards does not change this instance's cooldown.
             _dodgeCooldown = new Countdown(_dodgeTime);
+            _hasAnimator = _animator != null;
             if (_mainCamera == null)
             {
                 _mainCamera = GameObject.FindGameObjectWithTag("MainCamera");
@@ -102,6 +103,17 @@ namespace NorraVan.Game.Player
             // The input processor subscribes to Context changes in its Awake, so this switch to
             // the "Player" action map reaches it.
             _playerInputChannel.SetContext(PlayerInputChannel.InputContext.Player);
+        }
+
+        /// <summary>
+        /// The input channel outlives the player, so the listeners go with it.
+        /// </summary>
+        private void OnDestroy()
+        {
+            _playerInputChannel.OnPerformAttack.RemoveListener(Attack);
+            _playerInputChannel.OnPerformDodge.RemoveListener(CheckRoll);
+            _playerInputChannel.OnMoveStarted.RemoveListener(CancelAttack);
+            _playerInputChannel.OnRotate.RemoveListener(RotateAvatar);
         }
 
         private void Attack()
@@ -164,7 +176,8 @@ namespace NorraVan.Game.Player
             Grounded = Physics.CheckSphere(spherePosition, GroundedRadius, GroundLayers,
                 QueryTriggerInteraction.Ignore);
 
-            _animator.IsFalling = true;
+            // Landing ends the fall state at once; entering it waits for FallTimeout.
+            _animator.IsFalling &= !Grounded;
         }
 
         private void CheckRoll()
@@ -299,7 +312,7 @@ namespace NorraVan.Game.Player
             }
 
             // apply gravity over time if under terminal (multiply by delta time twice to linearly speed up over time)
-            if (_verticalVelocity < _terminalVelocity)
+            if (_verticalVelocity > -_terminalVelocity)
             {
                 _verticalVelocity += Gravity * Time.deltaTime;
             }

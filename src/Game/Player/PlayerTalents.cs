@@ -52,15 +52,31 @@ namespace NorraVan.Game.Player
 
         private void Awake()
         {
-            _playerInputChannel.OnUseFirstSkill.AddListener(state => UseSkill(state, _skillSlot1));
-            _playerInputChannel.OnUseSecondSkill.AddListener(state => UseSkill(state, _skillSlot2));
-            _playerInputChannel.OnUseThirdSkill.AddListener(state => UseSkill(state, _skillSlot3));
-            _playerInputChannel.OnUseFourthSkill.AddListener(state => UseSkill(state, _skillSlot4));
+            _playerInputChannel.OnUseFirstSkill.AddListener(UseFirstSkill);
+            _playerInputChannel.OnUseSecondSkill.AddListener(UseSecondSkill);
+            _playerInputChannel.OnUseThirdSkill.AddListener(UseThirdSkill);
+            _playerInputChannel.OnUseFourthSkill.AddListener(UseFourthSkill);
 
             _playerAnimationController.OnStartSpell.AddListener(StartSpell);
             _playerAnimationController.OnSpellCastAudio.AddListener(StartSpellAudio);
 
             CurrentLevel.Value = 0;
+        }
+
+        private void UseFirstSkill(KeyState state) => UseSkill(state, _skillSlot1);
+        private void UseSecondSkill(KeyState state) => UseSkill(state, _skillSlot2);
+        private void UseThirdSkill(KeyState state) => UseSkill(state, _skillSlot3);
+        private void UseFourthSkill(KeyState state) => UseSkill(state, _skillSlot4);
+
+        /// <summary>
+        /// The input channel outlives the player, so the listeners go with it.
+        /// </summary>
+        private void OnDestroy()
+        {
+            _playerInputChannel.OnUseFirstSkill.RemoveListener(UseFirstSkill);
+            _playerInputChannel.OnUseSecondSkill.RemoveListener(UseSecondSkill);
+            _playerInputChannel.OnUseThirdSkill.RemoveListener(UseThirdSkill);
+            _playerInputChannel.OnUseFourthSkill.RemoveListener(UseFourthSkill);
         }
 
         private void Start()

@@ -63,8 +63,8 @@ namespace Code.UI.TrackedObjects {
             Vector3 trackedObjectPos = TrackedObjectPosition();
 
             // On the first frame after Show, the start pose is stored and the marker jumps to the
-            // target instead of lerping.
-            if (firstTime) {
+            // target instead of lerping. A lost transform has no pose to store.
+            if (firstTime && toFollow != null) {
                 initialPosition = trackedObjectPos;
                 initialRotation = toFollow.rotation;
             }

@@ -199,11 +199,13 @@ namespace NorraVan.Game.AI.Systems
         public void AbilityFinished(SpecialAbility ability)
         {
 
-            // Only a Preparing or Performing ability restarts its cooldown, so a second
-            // AbilityFinished call does not rerun it unless the state was set again.
+            // Only a Preparing or Performing ability restarts its cooldown, and it leaves that state
+            // here, so a second AbilityFinished call does not rerun it unless the state was set
+            // again.
             if (_sa[ability.Name].CanStartCooldown)
             {
                 _sa[ability.Name].Cooldown.Start();
+                _sa[ability.Name].State = SpecialAbilityState.OnCooldown;
             }
         }
         

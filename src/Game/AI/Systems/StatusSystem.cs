@@ -25,6 +25,7 @@ namespace NorraVan.Game.AI.Systems
 
         private Countdown _statusCountdown;
         private UnitStatus _currentStatus;
+        private Tween _knockbackTween;
 
         public float ProgressLeft => _statusCountdown.Progress;
         
@@ -85,8 +86,9 @@ namespace NorraVan.Game.AI.Systems
         public void Knockback(float force)
         {
             // Interrupt invokes ResetStatus, so the state passes through None before Knockback is
-            // set.
+            // set. A knockback still running is dropped, so it neither moves nor frees the unit.
             _statusCountdown.Interrupt();
+            _knockbackTween?.Kill();
             SetStatus(UnitStatus.Knockback);
             _unit.AnimationSystem.PlayHit();
             
@@ -94,7 +96,7 @@ namespace NorraVan.Game.AI.Systems
             {
                 // Units that cannot be moved stay in Knockback for the same duration without
                 // changing position.
-                DOVirtual.Float(0f, 1f, _knockBackDuration, x =>
+                _knockbackTween = DOVirtual.Float(0f, 1f, _knockBackDuration, x =>
                 {
                 }).OnComplete(ResetStatus);
                 
@@ -107,6 +109,7 @@ namespace NorraVan.Game.AI.Systems
         public void Stun(float seconds)
         {
             _statusCountdown.Interrupt();
+            _knockbackTween?.Kill();
             SetStatus(UnitStatus.Stunned);
             Singleton<VFXManager>.Instance.CreateVFX(StatusIndicatorVFX.Stun, new VFXSettings()
             {
@@ -123,7 +126,7 @@ namespace NorraVan.Game.AI.Systems
             // Pushed directly away from the player by up to 3 units.
             KnockbackDestination destination = CalculateKnockbackPosition(_unit.Brain.PlayerAvatar.Position, _unit.Position, 3);
 
-            DOVirtual.Vector3(_unit.Position, destination.Position, _knockBackDuration, pos =>
+            _knockbackTween = DOVirtual.Vector3(_unit.Position, destination.Position, _knockBackDuration, pos =>
             {
                 _unit.transform.position = pos;
             }).SetEase(Ease.OutExpo).OnComplete(() =>
@@ -153,9 +156,8 @@ namespace NorraVan.Game.AI.Systems
             {
                 float distance = Vector3.Distance(hit.point, unit);
                 // Stops short by the agent radius so the unit ends against the obstacle rather
-                // than inside it; a hit closer than the radius gives a negative distance and moves
-                // the unit toward the player.
-                distance = distance - _unit.MoveSystem.Radius;
+                // than inside it; a hit closer than the radius leaves the unit where it is.
+                distance = Mathf.Max(0, distance - _unit.MoveSystem.Radius);
                 
                 return new KnockbackDestination()
                 {

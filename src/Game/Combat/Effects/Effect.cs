@@ -55,8 +55,7 @@ namespace NorraVan.Game.Combat.Effects
             // Stacks.
             CreateStackCounter();
             _stacks++;
-            // Adding a stack restarts the overall lifetime. With an infinite lifetime
-            // _ttlCountdown is never created.
+            // Adding a stack restarts the overall lifetime, if it has one.
             Refresh();
             OnStackApplied();
         }
@@ -70,7 +69,8 @@ namespace NorraVan.Game.Combat.Effects
 
         public void Refresh()
         {
-            _ttlCountdown.Restart();
+            // With an infinite lifetime _ttlCountdown is never created.
+            _ttlCountdown?.Restart();
         }
 
         /// <summary>

@@ -34,6 +34,7 @@ namespace NorraVan.Game.Combat.Talents
         private BloodInTheWaterVFX _bloodInTheWaterTrailVFX;
 
         private List<Unit> _affectedUnits = new List<Unit>();
+        private HashSet<Unit> _listenedUnits = new HashSet<Unit>();
         private Dictionary<Unit, BloodInTheWaterVFX> _trails = new Dictionary<Unit, BloodInTheWaterVFX>();
 
         private float _damageBuff;
@@ -68,9 +69,12 @@ namespace NorraVan.Game.Combat.Talents
 
                     _affectedUnits.Add(unitEffect.Unit);
 
-                    // A new stacks listener is added every time a unit re-enters the affected set,
-                    // so listeners pile up on units that cross the threshold repeatedly.
-                    CreateUnitListener(unitEffect.Unit);
+                    // The stacks listener is added once per unit, even when it crosses the
+                    // threshold repeatedly.
+                    if (_listenedUnits.Add(unitEffect.Unit))
+                    {
+                        CreateUnitListener(unitEffect.Unit);
+                    }
                 }
 
                 return;

@@ -48,6 +48,7 @@ namespace NorraVan.Game.Combat.Talents
             _vortex.Stop();
 
             _effectCountdown = new Countdown(_abilityStats.Duration);
+            _effectCountdown.OnFinish.AddListener(() => { _light.Stop(); _vortex.Stop(); });
 
             _triggerChance = _abilityStats.Get("ChanceToApply");
         }

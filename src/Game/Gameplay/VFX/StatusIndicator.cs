@@ -44,7 +44,7 @@ namespace NorraVan.Game.Gameplay.VFX
         public void RemoveStatus()
         {
             // Guards the case where this object is already destroyed when OnDeath fires.
-            if (!gameObject)
+            if (!this)
             {
                 return;
             }
@@ -60,6 +60,14 @@ namespace NorraVan.Game.Gameplay.VFX
                 Destroy(gameObject);
             }
             
+        }
+
+        private void OnDestroy()
+        {
+            if (_attachedTo)
+            {
+                _attachedTo.OnDeath.RemoveListener(RemoveStatus);
+            }
         }
     }
 }

@@ -24,7 +24,7 @@ namespace NorraVan.Game.Level.Interactable
         {
             _vfx.Play();
             // The orb's visual and registration are removed after _timeToLive seconds, collected
-            // or not; the GameObject is not destroyed here.
+            // or not, and it stops interacting; the GameObject is not destroyed here.
             Invoke(nameof(DestroyVfx), _timeToLive);
         }
 
@@ -51,6 +51,7 @@ namespace NorraVan.Game.Level.Interactable
         {
             _vfx.Dispose();
             Singleton<Managers.InteractableManager>.Instance.Remove(this);
+            enabled = false;
         }
 
         private void PlayOneShot(FMODUnity.EventReference sound, Vector3 worldPosition)

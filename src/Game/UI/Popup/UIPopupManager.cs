@@ -33,6 +33,8 @@ namespace NorraVan.Game.UI.Popup
         
         public UnityEvent OnDimAnimationEnd = new();
 
+        private Tween _backdropFade;
+
         #region dimmed_backdrop
 
         public void BackdropFadeIn()
@@ -42,7 +44,9 @@ namespace NorraVan.Game.UI.Popup
             _dimmedScreen.alpha = 0;
             _dimmedScreen.gameObject.SetActive(true);
             _popupContent.SetActive(true);
-            _dimmedScreen
+            // A fade still running is dropped, so a late fade-out cannot close this popup.
+            _backdropFade?.Kill();
+            _backdropFade = _dimmedScreen
                 .DOFade(1f, _fadeTime)
                 .OnComplete(() => OnDimAnimationEnd.Invoke());
         }
@@ -50,7 +54,8 @@ namespace NorraVan.Game.UI.Popup
         public void BackdropFadeOut()
         {
             _dimmedScreen.alpha = 1;
-            _dimmedScreen
+            _backdropFade?.Kill();
+            _backdropFade = _dimmedScreen
                 .DOFade(0f, _fadeTime)
                 .OnComplete(DisableBackdrop);
         }

@@ -110,8 +110,10 @@ namespace NorraVan.Game.UI.Popup
         {
             if (!gameObject.activeSelf) return;
 
-            // Assumes one card is highlighted; Find returns null if none report ActiveRow.
+            // No card is highlighted before ShowPopup on the first open, and then nothing is
+            // selected.
             var selectedCard = _cards.Find(r => r.ActiveRow);
+            if (selectedCard == null) return;
             selectedCard.Select();
             RuntimeManager.PlayOneShot(_powerSelected, _worldState.PlayerAvatar.Position);
         }

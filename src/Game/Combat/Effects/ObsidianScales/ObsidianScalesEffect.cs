@@ -94,6 +94,14 @@ namespace NorraVan.Game.Combat.Effects.ObsidianScales
         }
 
         /// <summary>
+        /// Runs when the effect is cleared and after it expires, so later damage is no longer held.
+        /// </summary>
+        public override void OnEffectRemove()
+        {
+            _unit.Stats.BeforeDamageDealt.RemoveListener(StaggerDamage);
+        }
+
+        /// <summary>
         /// Returns a zero-value Damage, so any other fields of the incoming damage are discarded.
         /// </summary>
         private Damage StaggerDamage(Damage damage)

@@ -95,7 +95,7 @@ namespace NorraVan.Game.UI.TrackedObjects.HealthBar
     }
 
     /// <summary>
-    /// Listeners are added on every assign, but only OnDeath is removed when the bar is released.
+    /// Listeners are added on every assign and removed when the bar is released.
     /// </summary>
     public void Assign(Unit track)
     {
@@ -238,8 +238,8 @@ namespace NorraVan.Game.UI.TrackedObjects.HealthBar
     }
 
     /// <summary>
-    /// Initial stack counts are pulled only for bleed, burn and conduit. Freeze and poison wait for
-    /// a change event.
+    /// Initial stack counts are pulled only for bleed, burn and conduit. Freeze and poison start at
+    /// zero and wait for a change event.
     /// </summary>
     protected void BeforeObjectShow(Unit track)
     {
@@ -249,6 +249,8 @@ namespace NorraVan.Game.UI.TrackedObjects.HealthBar
       UpdateStacksDisplay(Tracked.EffectsSystem.GetStacks(StackableEffect.Bleed));
       UpdateStacksDisplay(Tracked.EffectsSystem.GetStacks(StackableEffect.Burn));
       UpdateStacksDisplay(Tracked.EffectsSystem.GetStacks(StackableEffect.Conduit));
+      UpdateStacksDisplay(new Stacks { Effect = StackableEffect.Freeze });
+      UpdateStacksDisplay(new Stacks { Effect = StackableEffect.Poison });
     }
 
     /// <summary>
@@ -259,6 +261,10 @@ namespace NorraVan.Game.UI.TrackedObjects.HealthBar
       if (Tracked)
       {
         Tracked.Stats.OnDeath.RemoveListener(Unassign);
+        Tracked.Stats.Armor.OnValueChange.RemoveListener(HandleArmorDisplay);
+        Tracked.Stats.ObservableHealth.OnValueChanged.RemoveListener(UpdateHealthBar);
+        Tracked.EffectsSystem.OnStacksChanged.RemoveListener(UpdateStacksDisplay);
+        Tracked.OnNewStatus.RemoveListener(ShowNewStatus);
       }
     }
 

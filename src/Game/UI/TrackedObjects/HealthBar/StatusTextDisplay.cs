@@ -12,6 +12,7 @@ namespace NorraVan.Game.UI.TrackedObjects.HealthBar
     CanvasGroup _canvasGroup;
     TMP_Text _text;
     HealthBar _healthBar;
+    Tween _fade;
 
     public StatusTextDisplay(HealthBar healthBar, CanvasGroup canvasGroup, TMP_Text text)
     {
@@ -21,14 +22,14 @@ namespace NorraVan.Game.UI.TrackedObjects.HealthBar
     }
 
     /// <summary>
-    /// Tweens are not killed, so a new message during a fade runs alongside the old tweens, both
-    /// writing alpha.
+    /// A new message drops the fade of the previous one, so only one tween writes alpha.
     /// </summary>
     public void DisplayText(string text)
     {
       _text.text = text;
 
-      DOVirtual.Float(0, 1f, .15f, value =>
+      _fade?.Kill();
+      _fade = DOVirtual.Float(0, 1f, .15f, value =>
       {
         _canvasGroup.alpha = value;
       }).SetEase(Ease.OutCubic)
@@ -37,7 +38,7 @@ namespace NorraVan.Game.UI.TrackedObjects.HealthBar
 
     void FadeOutText()
     {
-      DOVirtual.Float(1f, 0, .5f, value =>
+      _fade = DOVirtual.Float(1f, 0, .5f, value =>
       {
         _canvasGroup.alpha = value;
       }).SetEase(Ease.InCubic);

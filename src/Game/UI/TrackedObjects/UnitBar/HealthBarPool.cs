@@ -27,6 +27,15 @@ namespace NorraVan.Game.UI.TrackedObjects.UnitBar
     }
 
     /// <summary>
+    /// The world state outlives the pool, so the handlers go with it.
+    /// </summary>
+    void OnDestroy()
+    {
+      _worldState.Units.ItemAdded -= OnAdded;
+      _worldState.Units.ItemRemoved -= OnRemoved;
+    }
+
+    /// <summary>
     /// Filters on every call and returns a fresh list, so units with CanBeTracked false never get a
     /// bar.
     /// </summary>
