@@ -28,13 +28,11 @@ namespace NorraVan
         {
             // Only keyboard-and-mouse and gamepad are mapped; any other scheme value throws from
             // this switch expression.
-            var sprite = controlScheme switch
+            _keybindIcon.sprite = controlScheme switch
             {
                 ControlScheme.KeyboardAndMouse => _keyboard,
                 ControlScheme.Gamepad => _ps4Gamepad
             };
-            
-            _keybindIcon.sprite = sprite;
         }
     }
 }

@@ -45,10 +45,10 @@ namespace NorraVan
 
         private void DrawBezierFromCenterToFreeSpace()
         {
-            var transformPosition = _freeSpaceDetection.SelectNotCollidingPoint();
+            var freeSpaceOffset = _freeSpaceDetection.SelectNotCollidingPoint();
             // SelectNotCollidingPoint returns a local offset, so it is added to this object's
             // position to get the path end.
-            _bezierPathCreator.Calculate(transform.position, transform.position + transformPosition);
+            _bezierPathCreator.Calculate(transform.position, transform.position + freeSpaceOffset);
             _tempVFXTrail = Singleton<VFXManager>.Instance.CreateVFX(_trailVFXObject, new VFXSettings { Position = transform.position, PlayOnInstantiate = true });
              _pathFollower.FollowPath(_tempVFXTrail.gameObject, _bezierPathCreator.Path);
         }

@@ -56,11 +56,9 @@ namespace NorraVan.Game.AI {
                 return;
             }
 
-            var units = _worldState.Units.Where(CanBeProtected);
-
             // Only the first eligible unit in world list order is protected per use; none means no
             // effect.
-            Unit target = units.FirstOrDefault();
+            Unit target = _worldState.Units.Where(CanBeProtected).FirstOrDefault();
 
             if ( target ) {
                 target.EffectsSystem.Apply(_effectDefinition, _unit.Stats);

@@ -137,7 +137,6 @@ namespace NorraVan.Game.Managers
                 return;
             }
 
-            var unloadedScene = SceneManager.GetSceneByName(_currentLevel.SceneName);
             _currentLevel = _sceneToLoad;
             SceneManager.LoadScene(_currentLevel.SceneName, LoadSceneMode.Additive);
         }

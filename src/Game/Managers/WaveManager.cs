@@ -164,7 +164,6 @@ namespace NorraVan.Game.Managers
 
         private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
         {
-            _spawnPoints = new List<SpawnPoint>();
             // Rebuilt on every scene load, so points from an unloaded level are dropped; the list
             // holds points of all loaded scenes.
             _spawnPoints = FindObjectsOfType<SpawnPoint>().ToList();

@@ -107,7 +107,7 @@ namespace NorraVan.Game.AI.Systems
 
         public void PlayMovement()
         {
-            _ = InternalPlay(_mixer);
+            InternalPlay(_mixer);
         }
 
         public void PlayDeath()
@@ -130,12 +130,12 @@ namespace NorraVan.Game.AI.Systems
         {
             // Anticipation and stun do not reset the end flag or set an end callback, so it keeps
             // the previous value.
-            _ = InternalPlay(_anticipate).Speed = 1f;
+            InternalPlay(_anticipate).Speed = 1f;
         }
 
         public void PlayStun()
         {
-            _ = InternalPlay(_stun).Speed = 1f;
+            InternalPlay(_stun).Speed = 1f;
         }
 
         private void EndAnimation()

@@ -113,17 +113,16 @@ namespace NorraVan.Game.AI.Systems
         public Stacks GetStacks(StackableEffect effect)
         {
             EffectDefinition effectDefinition = GetEffectDefinition(effect);
-            int numberOfStacks = NumberOfStacks(effectDefinition);
             return new Stacks()
             {
-                Amount = numberOfStacks,
+                Amount = NumberOfStacks(effectDefinition),
                 Effect = effect
             };
         }
 
         private EffectDefinition GetEffectDefinition(StackableEffect effect)
         {
-            EffectDefinition effectDefinition = effect switch
+            return effect switch
             {
                 StackableEffect.Burn => _unit.Brain.StackableEffectDefinitions.Burn,
                 StackableEffect.Bleed => _unit.Brain.StackableEffectDefinitions.Bleed,
@@ -131,8 +130,6 @@ namespace NorraVan.Game.AI.Systems
                 StackableEffect.Poison => throw new System.NotSupportedException(),
                 StackableEffect.Freeze => throw new System.NotSupportedException()
             };
-
-            return effectDefinition;
         }
 
         /// <summary>

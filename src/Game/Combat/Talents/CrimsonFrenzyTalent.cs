@@ -85,11 +85,9 @@ namespace NorraVan.Game.Combat.Talents
 
             var r = UnityEngine.Random.value;
 
-            var chance = _triggerChance;
-
             // Random.value lies in 0 to 1, so a chance of 0.3 succeeds about 30% of the time. 1 or
             // more always succeeds, 0 or less never does.
-            if (chance > r)
+            if (_triggerChance > r)
             {
                 damage.TargetUnit.EffectsSystem.Apply(
                     _bleedEffect,

@@ -36,9 +36,7 @@ namespace NorraVan.Game.Combat.Talents
 
             var r = UnityEngine.Random.value;
 
-            var chance = _triggerChance;
-
-            if (chance > r)
+            if (_triggerChance > r)
             {
                 // Stacks added here do not come from a stack-applied event, so they do not trigger
                 // this talent again.

@@ -76,7 +76,7 @@ namespace NorraVan.Game.Gameplay.Environment
             _currentPosition = _worldState.PlayerAvatar.Position;
             // The collider is sized along local Z, so facing the player first makes that axis run
             // from start to current position.
-            base.transform.LookAt(_currentPosition);
+            transform.LookAt(_currentPosition);
             // Length equals the distance walked, e.g. start (0,0,0) and player at (0,0,6) give a
             // box 1 x 1 x 6.
             _boxCollider.size = new Vector3(1, 1, Vector3.Distance(_currentPosition, _startPosition));

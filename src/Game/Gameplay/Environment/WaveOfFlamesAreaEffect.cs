@@ -49,7 +49,7 @@ namespace NorraVan.Game.Gameplay.Environment
             transform.LookAt(destination);
             // The far end is Range units along the new facing, e.g. a Range of 8 puts it 8 units
             // ahead.
-            _destination = base.transform.position + transform.forward * _abilityStats.Range;
+            _destination = transform.position + transform.forward * _abilityStats.Range;
             
             _startFeedback.PlayFeedbacks();
             _durationCountdown.Start();

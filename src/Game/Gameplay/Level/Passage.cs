@@ -101,14 +101,13 @@ namespace NorraVan.Game.Gameplay.Level
 
         private PassageStateConfig GetConfig()
         {
-            var config = _state switch
+            return _state switch
             {
                 PassageState.Unavailable => _unavailableConfig,
                 PassageState.Blocked => _blockedConfig,
                 PassageState.Available => _availableConfig,
                 _ => _unavailableConfig
             };
-            return config;
         }
     }
 }
