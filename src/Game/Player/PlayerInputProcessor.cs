@@ -86,8 +86,7 @@ namespace NorraVan.Game.Player
 
         public void OnAim(InputValue value)
         {
-            var moveValue = value.Get<Vector2>();
-            _playerInputChannel.Aim = moveValue;
+            _playerInputChannel.Aim = value.Get<Vector2>();
         }
 
         public void OnOpenAbilityPanel(InputValue value)
@@ -97,9 +96,7 @@ namespace NorraVan.Game.Player
 
         public void OnUiControl(InputValue value)
         {
-            var moveValue = value.Get<Vector2>();
-
-            _uiInputChannel.OnMove.Invoke(moveValue);
+            _uiInputChannel.OnMove.Invoke(value.Get<Vector2>());
         }
 
         public void OnUiSelect(InputValue value)
@@ -122,8 +119,7 @@ namespace NorraVan.Game.Player
 
         public void OnDodge(InputValue value)
         {
-            var buttonState = value.isPressed;
-            DodgeInput(buttonState);
+            DodgeInput(value.isPressed);
         }
 
         public void OnBasicAttack(InputValue value)
@@ -253,7 +249,7 @@ namespace NorraVan.Game.Player
 
                 if (_playerInputChannel.IsAiming)
                 {
-                    TryFindTerrain(out var enemyHit);
+                    TryFindTerrain(out _);
                     return;
                 }
 

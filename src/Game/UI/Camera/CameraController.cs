@@ -26,7 +26,7 @@ namespace NorraVan.Game.UI.Camera
 
         private float _followOffsetDiff;
         private float CurrentOffsetY => _camTransposer.m_FollowOffset.y;
-        private float _desiredOffestY = 0f;
+        private float _desiredOffsetY = 0f;
         private float _smoothTimer = 0f;
 
         private void Awake()
@@ -51,7 +51,7 @@ namespace NorraVan.Game.UI.Camera
             // every frame.
             if(System.Math.Abs(CurrentOffsetY - newOffset) > 0.3f)
             {
-                _desiredOffestY = newOffset;
+                _desiredOffsetY = newOffset;
                 _smoothTimer = _smoothTime;
             }
         }
@@ -67,7 +67,7 @@ namespace NorraVan.Game.UI.Camera
             var t = 1 - (_smoothTimer / _smoothTime);
 
             // x stays at 0 and z at -4, so only the height changes.
-            _camTransposer.m_FollowOffset = new Vector3(0, Mathf.Lerp(CurrentOffsetY, _desiredOffestY, t), -4);
+            _camTransposer.m_FollowOffset = new Vector3(0, Mathf.Lerp(CurrentOffsetY, _desiredOffsetY, t), -4);
         }
 
         private float DistanceToFurthestEnemy()

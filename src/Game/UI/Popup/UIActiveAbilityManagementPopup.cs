@@ -67,7 +67,7 @@ namespace NorraVan.Game.UI.Popup
 
             // Vector2 is a struct, so this is a copy used to detect whether the move changed
             // anything.
-            var previousCos = _cursor;
+            var previousCursor = _cursor;
 
             _cursor.x += dir.x;
             // Input y is subtracted so that pressing up moves to a lower row index, row 0 being
@@ -96,7 +96,7 @@ namespace NorraVan.Game.UI.Popup
 
             // Rows are redrawn and the sound played only on a real change, so a push against a
             // one-column range (one talent) stays silent.
-            if (previousCos != _cursor)
+            if (previousCursor != _cursor)
             {
                 _skill1.SetCursor(_cursor.y == 0, (int)_cursor.x);
                 _skill2.SetCursor(_cursor.y == 1, (int)_cursor.x);

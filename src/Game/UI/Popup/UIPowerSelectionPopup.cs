@@ -71,7 +71,7 @@ namespace NorraVan.Game.UI.Popup
         {
             if (!gameObject.activeSelf) return;
 
-            var previousCos = _cursor;
+            var previousCursor = _cursor;
 
             _cursor.x += dir.x;
             _cursor.y -= dir.y;
@@ -94,7 +94,7 @@ namespace NorraVan.Game.UI.Popup
                 _cursor.y = _cursorConstraints.y;
             }
 
-            if(previousCos != _cursor)
+            if(previousCursor != _cursor)
             {
                 RuntimeManager.PlayOneShot(_optionChanged, _worldState.PlayerAvatar.Position);
                 HighlightSelection();

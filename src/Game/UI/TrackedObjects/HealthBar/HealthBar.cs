@@ -74,7 +74,7 @@ namespace NorraVan.Game.UI.TrackedObjects.HealthBar
     /// <summary>
     /// Screen points are divided by this to convert pixels into canvas units.
     /// </summary>
-    float _scaleFactor => Canvas.scaleFactor;
+    float ScaleFactor => Canvas.scaleFactor;
 
     /// <summary>
     /// Sub-displays are built here, so they do not exist before Start has run.
@@ -214,7 +214,7 @@ namespace NorraVan.Game.UI.TrackedObjects.HealthBar
     void UpdatePosition()
     {
       var point = MainCamera.WorldToScreenPoint(TrackedObjectPosition);
-      _screenPoint = new Vector2(point.x / _scaleFactor, point.y / _scaleFactor);
+      _screenPoint = new Vector2(point.x / ScaleFactor, point.y / ScaleFactor);
 
       if (_firstTime)
       {
