@@ -18,11 +18,11 @@ using Xunit;
 
 namespace NorraVan.Tests
 {
-    /// <summary>The invasion (issue 4): waves, the enemies' AI and abilities, drops, reinforcements, scaling.</summary>
+    /// <summary>The invasion: waves, the enemies' AI and abilities, drops, reinforcements, scaling.</summary>
     public class InvasionTests
     {
         private static PlayerAvatar Player => Assets.WorldState.PlayerAvatar;
-        private static List<Unit> Alive => Assets.WorldState.Units.ToList().Where(u => u && !u.IsDead).ToList();
+        private static List<Unit> Alive => Assets.WorldState.Units.Where(u => u && !u.IsDead).ToList();
         private static Unit Find(string name) => Alive.First(u => u.name.StartsWith(name));
         private static string State(Unit unit) => unit.GetComponent<FSMOwner>().CurrentStateName;
         private static string Status(Unit unit) => ((TMP_Text)unit.HealthBarSystem.HealthBar.Get("_statusText")).text;
@@ -226,20 +226,20 @@ namespace NorraVan.Tests
             var screen = session.Run("wait 1.5");
             Assert.Contains("event:/Units/BodyFall/Flesh", screen);
             Assert.Contains("pickup Health Orb(Clone)", screen);
-            var orb = Object.FindObjectOfType<HealthOrbPickup>().transform.position;
-            Assert.True(Vector3.Distance(orb, at) >= 1);
+            var orbAt = Object.FindObjectOfType<HealthOrbPickup>().transform.position;
+            Assert.True(Vector3.Distance(orbAt, at) >= 1);
             Player.Stats.ObservableHealth.Value = 100;
-            session.Run($"click {orb.x} {orb.z}");
+            session.Run($"click {orbAt.x} {orbAt.z}");
             var most = 0f;
             TestKit.Run(4, () => most = Mathf.Max(most, Player.Stats.Health));
             Assert.Equal(120, most);
             Assert.True(!gnoll);
 
             // An orb left until it expires heals no one.
-            Singleton<SpawnerManager>.Instance.SpawnHealthOrb(new Vector3(orb.x + 3, 0, orb.z));
+            Singleton<SpawnerManager>.Instance.SpawnHealthOrb(new Vector3(orbAt.x + 3, 0, orbAt.z));
             session.Wait(11);
             Player.Stats.ObservableHealth.Value = 100;
-            session.Run($"click {orb.x + 3} {orb.z}");
+            session.Run($"click {orbAt.x + 3} {orbAt.z}");
             session.Wait(4);
             Assert.Equal(100, Player.Stats.Health);
         }

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace NorraVan.Tests
 {
-    /// <summary>The start (issue 3): boot, moving, dodging, quests and combat log, control scheme and camera.</summary>
+    /// <summary>The start: boot, moving, dodging, quests and combat log, control scheme and camera.</summary>
     public class StartTests
     {
         private static PlayerAvatar Player => Assets.WorldState.PlayerAvatar;

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace NorraVan.Tests
 {
-    /// <summary>Talents (issue 5): casting and aiming, the ability panel, power-up offers, each talent and effect.</summary>
+    /// <summary>Talents: casting and aiming, the ability panel, power-up offers, each talent and effect.</summary>
     public class TalentTests
     {
         private static PlayerAvatar Player => Assets.WorldState.PlayerAvatar;

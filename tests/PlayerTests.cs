@@ -9,8 +9,8 @@ using static NorraVan.Tests.TestKit;
 
 namespace NorraVan.Tests
 {
-    /// <summary>Slips of the player's aim, input and movement (GAPS.md §5).</summary>
-    public class PlayerSlipTests
+    /// <summary>The player's aim, input and movement.</summary>
+    public class PlayerTests
     {
         [Fact]
         public void DirectionAimWithoutTargetPointsAlongTheAvatarsForwardOnTheGround()

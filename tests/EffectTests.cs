@@ -15,8 +15,8 @@ using static NorraVan.Tests.TestKit;
 
 namespace NorraVan.Tests
 {
-    /// <summary>Slips of the status effects (GAPS.md §5).</summary>
-    public class EffectSlipTests
+    /// <summary>The status effects.</summary>
+    public class EffectTests
     {
         static T Definition<T>(float duration, float interval, float damage = 0f, string stat = "", float value = 0f)
             where T : EffectDefinition =>

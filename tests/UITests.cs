@@ -18,8 +18,8 @@ using static NorraVan.Tests.TestKit;
 
 namespace NorraVan.Tests
 {
-    /// <summary>Slips of the health bars and popups (GAPS.md §5).</summary>
-    public class UISlipTests
+    /// <summary>The health bars and popups.</summary>
+    public class UITests
     {
         static GameObject Part(string name, Transform parent)
         {

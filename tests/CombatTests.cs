@@ -19,8 +19,8 @@ using static NorraVan.Tests.TestKit;
 
 namespace NorraVan.Tests
 {
-    /// <summary>Slips of the AI and abilities (GAPS.md §5).</summary>
-    public class CombatSlipTests
+    /// <summary>The AI and abilities.</summary>
+    public class CombatTests
     {
         static SpecialAbility Ability(string name, float initial = 0f, float cooldown = 0f) =>
             Kit.Asset<SpecialAbility>(name).Set("_name", name).Set("_initialCooldown", initial)
@@ -119,8 +119,7 @@ namespace NorraVan.Tests
             Unit prefab;
             using (Engine.Assets())
             {
-                var go = new GameObject("gnoll");
-                go.SetActive(false);
+                var go = Off("gnoll");
                 prefab = go.Add<Unit>().Set("_stats", go.Add<UnitStats>().Set("_levelScaling", Kit.Asset<LevelScaling>("levels")));
             }
 
