@@ -57,7 +57,7 @@ namespace NorraVan.Host
             Send(action, false);
         }
 
-        private static float F(string text) => float.Parse(text, Invariant);
+        private static float ParseFloat(string text) => float.Parse(text, Invariant);
 
         /// <summary>
         /// Runs one typed command and returns what changed on screen (all of it for "look").
@@ -83,11 +83,11 @@ namespace NorraVan.Host
         {
             switch (words[0])
             {
-                case "move": Send("Move", new Vector2(F(words[1]), F(words[2]))); break;
+                case "move": Send("Move", new Vector2(ParseFloat(words[1]), ParseFloat(words[2]))); break;
                 case "stop": Send("Move", Vector2.zero); break;
-                case "aim": Send("Aim", new Vector2(F(words[1]), F(words[2]))); break;
+                case "aim": Send("Aim", new Vector2(ParseFloat(words[1]), ParseFloat(words[2]))); break;
                 case "click":
-                    Send("MousePosition", (Vector2)Camera.main.WorldToScreenPoint(new Vector3(F(words[1]), 0f, F(words[2]))));
+                    Send("MousePosition", (Vector2)Camera.main.WorldToScreenPoint(new Vector3(ParseFloat(words[1]), 0f, ParseFloat(words[2]))));
                     Press("Interact");
                     break;
                 case "attack": Press("BasicAttack"); break;
@@ -114,7 +114,7 @@ namespace NorraVan.Host
                     Input.SetControlScheme(words[1] == "gamepad" ? "Gamepad" : "KeyboardMouse");
                     break;
                 case "demo": World.Demo(words[1]); break;
-                case "wait": Wait(F(words[1])); break;
+                case "wait": Wait(ParseFloat(words[1])); break;
                 case "look": break;
                 default: return false;
             }

@@ -53,23 +53,23 @@ namespace NorraVan.Host.Content
             Fireball = Bolt("Fireball", 15f, 0.5f);
 
             var protect = Ability("Protect", Stats("Protect Ability"), 1f, 3f, 8f, true);
-            GnollToughskull = Enemy("Gnoll Toughskull", typeof(GnollToughskull), 120, 20, 3f, 10, 10, 2, Melee("Toughskull Swing"), protect);
+            GnollToughskull = Enemy("Gnoll Toughskull", typeof(GnollToughskull), 120, 20, 3f, 10, 10, 2, BasicAttack("Toughskull Swing"), protect);
             GnollToughskull.GetComponent<Tank>().Set("_effectDefinition", Protection);
-            SkeletonProtector = Enemy("Skeleton Protector", typeof(SkeletonProtector), 120, 20, 2.5f, 8, 10, 2, Melee("Skeleton Swing"), protect);
+            SkeletonProtector = Enemy("Skeleton Protector", typeof(SkeletonProtector), 120, 20, 2.5f, 8, 10, 2, BasicAttack("Skeleton Swing"), protect);
             SkeletonProtector.Set("_exteriorType", UnitExteriorType.Stone).GetComponent<Tank>().Set("_effectDefinition", Protection);
             foreach (var tank in new[] { GnollToughskull, SkeletonProtector }) tank.Set("_tags", UnitTag.Tank);
 
             var acidRain = Stats("Acid Rain", damage: 15, type: DamageType.Poison, duration: 3, interval: 0.5f, area: 1, range: 4);
             GnollShaman = Enemy("Gnoll Shaman", typeof(GnollShaman), 70, 10, 3f, 6, 12, 8,
-                Melee("Shaman Bolt").Set("_isRanged", true).Set("_projectile", ShamanBolt),
+                BasicAttack("Shaman Bolt").Set("_isRanged", true).Set("_projectile", ShamanBolt),
                 Ability("AcidRain", acidRain, 3f, 4f, 10f, false));
             GnollShaman.GetComponent<GnollShaman>().Set("_projectile", AcidBolt).Set("_abilityStats", acidRain)
                 .Set("_freeSpaceDetection", Kit.Make("Free Space", GnollShaman.transform).Add<FreeSpaceDetection>());
 
             var whip = Ability("Whip", Stats("Whip", damage: 12, area: 2.5f), 0.5f, 1f, 3f, false)
                 .Set("_displayDangerIndicator", true).Set("_dangerIndicator", DangerIndicator).Set("_prepareTime", 1f);
-            VineTentacle = Enemy("Vine Tentacle", typeof(DevilishVineTentacle), 40, 10, 0f, 5, 4, 0, Melee("Tentacle Lash"), whip);
-            DevilishVine = Enemy("Devilish Vine", typeof(DevilishVine), 100, 10, 0f, 8, 12, 2.5f, Melee("Vine Slam"),
+            VineTentacle = Enemy("Vine Tentacle", typeof(DevilishVineTentacle), 40, 10, 0f, 5, 4, 0, BasicAttack("Tentacle Lash"), whip);
+            DevilishVine = Enemy("Devilish Vine", typeof(DevilishVine), 100, 10, 0f, 8, 12, 2.5f, BasicAttack("Vine Slam"),
                 Ability("Fireball", Stats("Fireball"), 0.8f, 2f, 5f, true), Ability("SummonTentacle", Stats("Summon Tentacle"), 1f, 4f, 6f, true));
             foreach (var plant in new[] { VineTentacle, DevilishVine }) plant.Set("_exteriorType", UnitExteriorType.Plant);
             DevilishVine.GetComponent<DevilishVine>().Set("_firePoint", DevilishVine.CombatSystem.Get("_firePoint"))
@@ -91,7 +91,7 @@ namespace NorraVan.Host.Content
         }
 
         /// <summary>A basic attack whose clip raises AttackPrepared, AttackPerformed and DealDamage; one every 2 s.</summary>
-        private static UnitBaseAttack Melee(string name) => Kit.Asset<UnitBaseAttack>(name).Set("_duration", 2f)
+        private static UnitBaseAttack BasicAttack(string name) => Kit.Asset<UnitBaseAttack>(name).Set("_duration", 2f)
             .Set("_clip", new AnimationClip(name, 1f, new AnimationEvent("AttackPrepared", 0.4f),
                 new AnimationEvent("AttackPerformed", 0.6f), new AnimationEvent("DealDamage", 0.65f)));
 

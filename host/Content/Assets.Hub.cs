@@ -112,7 +112,7 @@ namespace NorraVan.Host.Content
                 .Set("_selectionSystem", selection).Set("_effectsSystem", effects).Set("_healthBarSystem", healthBar)
                 .Set("_worldState", WorldState).Set("_stats", stats).Set("_collider", collider);
 
-            var special = (MonoBehaviour)go.AddComponent(unitClass);
+            var special = go.AddComponent(unitClass);
             foreach (var (field, value) in new (string, object)[] { ("_unit", unit), ("_worldState", WorldState) })
                 try { special.Set(field, value); } catch (MissingFieldException) { }
             return go;

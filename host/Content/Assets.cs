@@ -18,7 +18,7 @@ namespace NorraVan.Host.Content
         public static PlayerInputChannel PlayerInput;
         public static UIInputChannel UIInput;
 
-        // Channels, named for what they carry (../shared/GAPS.md §4).
+        // Channels, named for what they carry.
         public static StringChannel Notification;
         public static UnitChannel DirectHit;
         public static UnitPositionChannel Hit;
