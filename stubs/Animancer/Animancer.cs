@@ -29,11 +29,7 @@ namespace Animancer
 
         public StateDictionary States { get; } = new();
 
-        public Animator Animator
-        {
-            get => _animator != null ? _animator : _animator = GetComponent<Animator>();
-            set => _animator = value;
-        }
+        public Animator Animator => _animator != null ? _animator : _animator = GetComponent<Animator>();
 
         public AnimancerState Play(AnimationClip clip, float fadeDuration = 0f, FadeMode mode = FadeMode.FixedSpeed)
         {
@@ -101,8 +97,6 @@ namespace Animancer
         public abstract AnimationClip Clip { get; }
 
         public float Length => Clip != null ? Clip.length : 0f;
-
-        public float Time => NormalizedTime * Length;
 
         internal virtual bool Looping => false;
 

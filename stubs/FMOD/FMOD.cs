@@ -15,7 +15,7 @@ namespace FMODUnity
 
     public static class RuntimeManager
     {
-        /// <summary>Paths of the events started so far, in order; the host reads and clears it.</summary>
+        /// <summary>Paths of the events started so far, in order; the host shows those added since its last print.</summary>
         public static readonly List<string> Played = new();
 
         public static void PlayOneShot(EventReference eventReference, Vector3 position = default)

@@ -1,19 +1,14 @@
-// Stand-in for Feel (MoreMountains.Feedbacks, MoreMountains.Tools): feedback players record their plays; the progress bar holds its value. Plain replacement so the game's code runs.
+// Stand-in for Feel (MoreMountains.Feedbacks, MoreMountains.Tools): feedback players play the feedbacks beside them; the progress bar holds its value. Plain replacement so the game's code runs.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace MoreMountains.Feedbacks
 {
     public class MMFeedbacks : MonoBehaviour
     {
-        /// <summary>Names of the feedback objects played so far, in order; the host reads and clears it.</summary>
-        public static readonly List<string> Played = new();
-
         /// <summary>Plays the feedbacks placed on the same object, at its position.</summary>
         public virtual void PlayFeedbacks()
         {
-            Played.Add(name);
             foreach (MMF_Feedbacks feedback in GetComponents<MMF_Feedbacks>())
                 feedback.Play(transform.position);
         }

@@ -1,7 +1,6 @@
 // Stand-in for NodeCanvas (NodeCanvas.Framework, NodeCanvas.StateMachines): blackboard variables, action tasks and a small state machine run each frame. Plain replacement so the game's code runs.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 namespace NodeCanvas.Framework
@@ -16,8 +15,6 @@ namespace NodeCanvas.Framework
         }
 
         private readonly List<Variable> _variables = new();
-
-        public IEnumerable<KeyValuePair<string, object>> Variables => _variables.Select(v => new KeyValuePair<string, object>(v.Name, v.Value));
 
         /// <summary>Sets the variable, adding it when missing.</summary>
         public void SetVariableValue(string name, object value)

@@ -35,7 +35,6 @@ namespace UnityEngine.InputSystem
 
         internal InputValue(object value) => _value = value;
 
-        public object Get() => _value;
         public T Get<T>() => _value is T v ? v : default;
         public bool isPressed => _value switch { null => false, bool b => b, float f => f >= 0.5f, _ => true };
         public override string ToString() => $"{_value}";

@@ -43,7 +43,6 @@ namespace UnityEngine
 
     public struct AnimatorClipInfo
     {
-        public AnimationClip clip;
         public float weight;
     }
 }

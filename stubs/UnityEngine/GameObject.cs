@@ -22,8 +22,8 @@ namespace UnityEngine
         internal GameObject(string name, bool detached, params Type[] components)
         {
             this.name = name;
-            var tt = components.FirstOrDefault(t => typeof(Transform).IsAssignableFrom(t)) ?? typeof(Transform);
-            _transform = (Transform)Attach(tt);
+            var transformType = components.FirstOrDefault(t => typeof(Transform).IsAssignableFrom(t)) ?? typeof(Transform);
+            _transform = (Transform)Attach(transformType);
             if (detached)
                 return;
             Engine.Register(this);

@@ -44,8 +44,6 @@ namespace UnityEngine
             (T)Cloner.Clone(original, parent, worldPositionStays, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)Cloner.Clone(original, null, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Cloner.Clone(original, parent, true, position, rotation);
 
         public static T FindObjectOfType<T>(bool includeInactive = false) where T : Object =>
             FindObjectsOfType<T>(includeInactive).FirstOrDefault();
