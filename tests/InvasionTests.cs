@@ -236,7 +236,7 @@ namespace NorraVan.Tests
             Assert.True(!gnoll);
 
             // An orb left until it expires heals no one.
-            Singleton<SpawnerManager>.Instance.SpawnHealthOrb(new Vector3(orbAt.x + 3, 0, orbAt.z));
+            spawner.SpawnHealthOrb(new Vector3(orbAt.x + 3, 0, orbAt.z));
             session.Wait(11);
             Player.Stats.ObservableHealth.Value = 100;
             session.Run($"click {orbAt.x + 3} {orbAt.z}");

@@ -32,6 +32,7 @@ namespace NorraVan.Host.Content
         static partial void RegisterBoot()
         {
             Numbers.Clear();
+            ShownNumbered.Clear();
             Engine.SceneBuilders[BootScene] = () =>
             {
                 var camera = Kit.Make("Main Camera", null, new Vector3(0, 20, 0));
